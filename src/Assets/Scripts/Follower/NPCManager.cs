@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+using Five;
+
+namespace Follower
+{
+    public class NPCManager : SceneSingleton<NPCManager>
+    {
+        List<NPC> npcs;
+
+        public int[] npcTargets;
+
+        public void Initialize()
+        {
+            npcs = new List<NPC>();
+        }
+
+        public void AddNPC(NPC npc)
+        {
+            if (npcs == null)
+            {
+                Initialize();
+            }
+            npcs.Add(npc);
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            Initialize();
+        }
+
+        bool doneSetup;
+        public void Setup()
+        {
+            if (doneSetup)
+            {
+                return;
+            }
+
+            var followerSpawnerPosition = SceneSingleton<LevelController>.Instance.followersSpawnerPosition;
+            var followerSpawnerSortedPercentage = SceneSingleton<LevelController>.Instance.GetFollowersSpawnerPositionSortedPercentage();
+            for (int i = 0; i < npcs.Count; i++)
+            {
+                NPC npc = npcs[i];
+
+                if (npc != null)
+                {
+                    if (npcTargets.Length < i)
+                    {
+                        int middle = followerSpawnerPosition.Count; 
+                        int startRandomRange = Random.Range(0, middle / 10);
+                        switch (npc.Difficulty)
+                        {
+                            case Difficulty.Easy:
+                                startRandomRange = Random.Range(middle / 5, middle);
+                                break;
+                            case Difficulty.Normal:
+                                startRandomRange = Random.Range(middle / 10, middle);
+                                break;
+                        }
+
+                        npc.TargetSpawnPosition = followerSpawnerSortedPercentage[startRandomRange].center;
+                    }
+                    else
+                    {
+                        npc.TargetSpawnPosition = followerSpawnerPosition[npcTargets[npcTargets.Length - 1]].center;
+                    }
+                    npc.InitialStart();
+                }
+            }
+            doneSetup = true;
+        }
+
+        void Update()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Follower
+{
+	public class FollowingPlayerComponent : MonoBehaviour
+	{
+		public Player player;
+	}
+}

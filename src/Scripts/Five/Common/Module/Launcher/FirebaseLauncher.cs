@@ -1,0 +1,51 @@
+using System;
+using System.Threading.Tasks;
+using Firebase;
+using UnityEngine;
+
+namespace Five.Module.Launcher
+{
+    public class FirebaseLauncher : ILauncher
+    {
+        private static bool isAvailable;
+        public static bool IsAvailable => isAvailable;
+
+        private static bool isInitialized;
+        public static bool IsInitialized => isInitialized;
+        private static Action<Task<Firebase.DependencyStatus>> gm = null;
+
+        public FirebaseLauncher()
+        {
+            
+        }
+
+        public float GetProgress()
+        {
+            return isInitialized ? 1 : 0;
+        }
+
+        public void Launch(GameObject go)
+        {
+            if (isInitialized)
+                return;
+
+            Firebase.FirebaseApp.CheckDependenciesAsync().ContinueWith(task =>
+            {
+                isInitialized = true;
+                Firebase.DependencyStatus dependencyStatus = task.Result;
+                if (dependencyStatus == Firebase.DependencyStatus.Available)
+                {
+                    isAvailable = true;
+                    // Set a flag here indicating that Firebase is ready to use by your
+                    // application.
+                }
+                else
+                {
+                    UnityEngine.Debug.LogError(System.String.Format(
+                      "Could not resolve all Firebase dependencies: {0}", dependencyStatus));
+                    // Firebase Unity SDK is not safe to use here.
+                }
+            });
+        }
+    }
+}
