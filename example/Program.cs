@@ -130,6 +130,8 @@ namespace Follower.Example
             Console.WriteLine("scenes: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
             foreach (var text in Active<TMPro.TMP_Text>())
                 if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
+            foreach (var field in Active<TMPro.TMP_InputField>()) Console.WriteLine("  " + Path(field.transform) + " [input]: " + field.text);
+            foreach (var slider in Active<UnityEngine.UI.Slider>()) Console.WriteLine("  " + Path(slider.transform) + " [bar]: " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
             foreach (var label in GUI.Labels()) Console.WriteLine("  (GUI) " + label);
         }
 

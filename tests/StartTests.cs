@@ -9,18 +9,22 @@ namespace Follower.Tests
     public class StartTests
     {
         [Fact]
-        public void MainFadesInAndAsksForTheMenu()
+        public void MainFadesInLoadsTheMenuAndFadesOut()
         {
             using (var play = new Play())
             {
                 Assert.True(SceneManager.GetSceneByName(Global.SceneMain).isLoaded);
                 Assert.NotNull(FadeController.Instance);
                 Assert.True(FadeController.Instance.isFading);
-                play.Run("wait 1");
                 var fade = FadeController.Instance.GetComponent<CanvasGroup>();
-                Assert.Equal(1f, fade.alpha);
-                Assert.True(fade.blocksRaycasts);
-                Assert.True(SceneManager.GetSceneByName(Global.SceneMenu).isLoaded || play.Log.ToString().Contains("Scene 'Menu'"));
+                play.Run("wait 0.1");
+                Assert.InRange(fade.alpha, 0.3f, 0.9f);
+                Assert.False(SceneManager.GetSceneByName(Global.SceneMenu).isLoaded);
+                play.Run("wait 0.2");
+                Assert.True(SceneManager.GetSceneByName(Global.SceneMenu).isLoaded);
+                play.Run("wait 1");
+                Assert.Equal(0f, fade.alpha);
+                Assert.False(fade.gameObject.activeSelf);
                 Assert.Empty(EngineLoop.Exceptions);
             }
         }

@@ -28,15 +28,6 @@ namespace TMPro
         }
 
         public void ForceMeshUpdate() { }
-
-        // With no RectTransform, guess the text's extent from its length and font size.
-        public override Rect GetPixelAdjustedRect()
-        {
-            var rt = rectTransform;
-            if (rt != null) return rt.rect;
-            int chars = string.IsNullOrEmpty(m_text) ? 1 : m_text.Length;
-            return new Rect(0f, 0f, chars * m_fontSize * 0.6f, m_fontSize * 1.2f);
-        }
     }
 
     public class TextMeshProUGUI : TMP_Text

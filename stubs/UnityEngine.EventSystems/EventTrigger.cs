@@ -34,7 +34,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
-        [Serializable]
+        // Not marked [Serializable]: the stand-in Instantiate would rebuild such a Stubs class empty; a copy shares the entries instead.
         public class Entry
         {
             public EventTriggerType eventID = EventTriggerType.PointerClick;

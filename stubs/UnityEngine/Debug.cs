@@ -30,7 +30,10 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogException(Exception exception)
         {
-            Write("Exception: ", exception == null ? null : exception.GetType().Name + ": " + exception.Message);
+            if (exception == null) { Write("Exception: ", null); return; }
+            // Unity prints the stack with the message; its first lines say where the exception was thrown.
+            var stack = (exception.StackTrace ?? "").Split('\n');
+            Write("Exception: ", exception.GetType().Name + ": " + exception.Message + "\n " + string.Join("\n ", stack, 0, Math.Min(3, stack.Length)).TrimEnd());
         }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void LogFormat(string format, params object[] args) { Write("", Format(format, args)); }

@@ -384,7 +384,16 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsLiteral && !f.IsInitOnly)
                         f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            foreach (var t in types) t.TypeInitializer?.Invoke(null, null);
+            foreach (var t in types)
+            {
+                if (t.TypeInitializer == null) continue;
+                // ConstructorInfo.Invoke skips a type initializer that has run; a direct call runs it again.
+                var rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+                var il = rerun.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                rerun.Invoke(null, null);
+            }
         }
     }
 }

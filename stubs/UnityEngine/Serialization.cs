@@ -28,7 +28,7 @@ namespace UnityEngine
         {
             if (cache.TryGetValue(type, out var found)) return found;
             var list = new List<FieldInfo>();
-            for (var t = type; t != null && t != typeof(object) && t.Assembly != Stubs; t = t.BaseType)
+            for (var t = type; t != null && t != typeof(object) && !(t.Assembly == Stubs && typeof(Object).IsAssignableFrom(t)); t = t.BaseType)
                 list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(IsSerialized));
             return cache[type] = list.ToArray();
         }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's CanvasGroup and RectOffset (UI helpers in the UnityEngine namespace): plain values the game and DOTween set; nothing is rendered.
-using System;
-
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
@@ -36,7 +34,7 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
+    // Not marked [Serializable]: the stand-in Instantiate would rebuild such a Stubs class empty; a copy shares the instance instead.
     public class RectOffset
     {
         public RectOffset() { }

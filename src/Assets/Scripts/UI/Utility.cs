@@ -4,21 +4,21 @@ using System.Text;
 
 namespace Follower
 {
-	public class Utility : MonoBehaviour
+	public static class Utility
 	{
-		public static Tween Show(GameObject gameObject, Tween tween)
+		public static Tween Show(this GameObject gameObject, Tween tween)
 		{
 			gameObject.SetActive(true);
 			return tween;
 		}
 
-		public static Tween Show(GameObject gameObject, Tween tween, float tweenDelay, float totalTweenDelay)
+		public static Tween Show(this GameObject gameObject, Tween tween, float tweenDelay, float totalTweenDelay)
 		{
 			gameObject.SetActive(true);
 			return tween;
 		}
 
-		public static Tween Hide(GameObject gameObject, Tween tween)
+		public static Tween Hide(this GameObject gameObject, Tween tween)
 		{
 			return tween.OnComplete(() => 
 			{
@@ -26,7 +26,7 @@ namespace Follower
 			});
 		}
 
-		public static Color SetToTransparent(UnityEngine.UI.Graphic image)
+		public static Color SetToTransparent(this UnityEngine.UI.Graphic image)
 		{
 			Color colorBefore = new Color(image.color.r, image.color.g, image.color.b, image.color.a);
 
@@ -36,91 +36,91 @@ namespace Follower
 			return colorBefore;
 		}
 
-		public static Vector3 SetToZeroScale(Transform transform)
+		public static Vector3 SetToZeroScale(this Transform transform)
 		{
 			Vector3 originalScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
 			transform.localScale = Vector3.zero;
 			return originalScale;
 		}
 
-		public static Vector3 SetToLeft(Transform transform)
+		public static Vector3 SetToLeft(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 			SetPosition(transform, Vector3.left * Screen.width * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector3 SetToRight(Transform transform)
+		public static Vector3 SetToRight(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 			SetPosition(transform, Vector3.right * Screen.width * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector3 SetToTop(Transform transform)
+		public static Vector3 SetToTop(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 			SetPosition(transform, Vector3.up * Screen.height * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector3 SetToBottom(Transform transform)
+		public static Vector3 SetToBottom(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 			SetPosition(transform, Vector3.down * Screen.height * 3); 
 			return originalPosition;
 		}
 
-		public static Vector3 SetToLeftLocal(Transform transform)
+		public static Vector3 SetToLeftLocal(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 			SetLocalPosition(transform, Vector3.left * Screen.width * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector3 SetToRightLocal(Transform transform)
+		public static Vector3 SetToRightLocal(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 			SetLocalPosition(transform, Vector3.right * Screen.width * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector3 SetToTopLocal(Transform transform)
+		public static Vector3 SetToTopLocal(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 			SetLocalPosition(transform, Vector3.up * Screen.height * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector3 SetToBottomLocal(Transform transform)
+		public static Vector3 SetToBottomLocal(this Transform transform)
 		{
 			Vector3 originalPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 			SetLocalPosition(transform, Vector3.down * Screen.height * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector2 SetToLeftAnchored(RectTransform rectTransform)
+		public static Vector2 SetToLeftAnchored(this RectTransform rectTransform)
 		{
 			Vector3 originalPosition = new Vector3(rectTransform.anchoredPosition.x, rectTransform.anchoredPosition.y, 0);
 			SetAnchoredPosition(rectTransform, Vector3.left * Screen.width * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector2 SetToRightAnchored(RectTransform rectTransform)
+		public static Vector2 SetToRightAnchored(this RectTransform rectTransform)
 		{
 			Vector3 originalPosition = new Vector3(rectTransform.anchoredPosition.x, rectTransform.anchoredPosition.y, 0);
 			SetAnchoredPosition(rectTransform, Vector3.right * Screen.width * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector2 SetToTopAnchored(RectTransform rectTransform)
+		public static Vector2 SetToTopAnchored(this RectTransform rectTransform)
 		{
 			Vector3 originalPosition = new Vector3(rectTransform.anchoredPosition.x, rectTransform.anchoredPosition.y, 0);
 			SetAnchoredPosition(rectTransform, Vector3.up * Screen.height * 3); 
 			return originalPosition;
 		}
 		
-		public static Vector2 SetToBottomAnchored(RectTransform rectTransform)
+		public static Vector2 SetToBottomAnchored(this RectTransform rectTransform)
 		{
 			Vector3 originalPosition = new Vector3(rectTransform.anchoredPosition.x, rectTransform.anchoredPosition.y, 0);
 			SetAnchoredPosition(rectTransform, Vector3.down * Screen.height * 3); 
@@ -142,7 +142,7 @@ namespace Follower
 			rectTransform.anchoredPosition = rectTransform.anchoredPosition + modifier;
 		}
 
-		public static Quaternion SetToZeroRotation(Transform transform)
+		public static Quaternion SetToZeroRotation(this Transform transform)
 		{
 			Quaternion rotationBefore;
 			rotationBefore = new Quaternion(transform.localRotation.x, transform.localRotation.y, transform.localRotation.z, transform.localRotation.w);

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using Five;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;

@@ -66,6 +66,6 @@ public class ChaseState : FSMState
         }
 
         // Move towards target
-        npc.GoTo();
+        npc.GoTo(1f);
     }
 }
