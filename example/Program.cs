@@ -27,10 +27,14 @@ namespace Follower.Example
             return 0;
         }
 
-        public static void Start()
+        public static void Start() { Start(Global.SceneMain); }
+
+        /// <summary>Starts a play session at this scene, alone, as pressing Play in the editor with that scene open.</summary>
+        public static void Start(string scene)
         {
+            EngineLoop.Reset(typeof(SceneTable).Assembly);
             SceneTable.Register();
-            EngineLoop.Start(Global.SceneMain);
+            EngineLoop.Start(scene);
         }
     }
 
@@ -55,8 +59,9 @@ namespace Follower.Example
                 case "screen": Screen(); return true;
                 case "prefs": Prefs(); return true;
                 case "open":
+                    if (EngineLoop.Scenes.Count == 0) SceneTable.Register();
                     if (!EngineLoop.Scenes.ContainsKey(arg)) Report("no scene named '" + arg + "'");
-                    else { SceneManager.LoadScene(arg, LoadSceneMode.Single); EngineLoop.Step(); }
+                    else Program.Start(arg);
                     return true;
                 case "quit": return false;
                 default: Report("unknown command '" + parts[0] + "' (wait, click, press, type, drag, screen, prefs, open, quit)"); return true;
@@ -107,7 +112,11 @@ namespace Follower.Example
         static void Type(string text)
         {
             var field = Active<TMPro.TMP_InputField>().FirstOrDefault();
-            if (field == null) { Report("no active input field"); return; }
+            if (field == null)
+            {
+                if (!GUI.Type(text)) Report("no active input field");
+                return;
+            }
             field.text = text;
             field.onEndEdit.Invoke(text);
         }

@@ -1,17 +1,11 @@
 // Stand-in for the Facebook SDK example scenes' base menu (Facebook.Unity.Example.MenuBase): OnGUI draws the
-// subclass's GetGui with GUILayout; results are written to the log. Typing: the start program's `type` reaches only
-// TMP_InputFields, so a test or the start program may set MenuBase.typed, which the next LabelAndTextField takes.
+// subclass's GetGui with GUILayout; results are written to the log.
 using UnityEngine;
 
 namespace Facebook.Unity.Example
 {
     public abstract class MenuBase : MonoBehaviour
     {
-        // Text waiting to be typed into the next LabelAndTextField; nothing in the game sets it.
-        public static string typed;
-
-        static MenuBase() { EngineLoop.OnReset.Add(() => typed = null); }
-
         protected abstract void GetGui();
 
         private void OnGUI()
@@ -21,11 +15,6 @@ namespace Facebook.Unity.Example
 
         protected void LabelAndTextField(string label, ref string text)
         {
-            if (typed != null)
-            {
-                text = typed;
-                typed = null;
-            }
             GUILayout.BeginHorizontal();
             GUILayout.Label(label);
             text = GUILayout.TextField(text);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI: OnGUI runs once a frame; labels and buttons drawn in a frame are kept so
-// the start program can show them, and a press (by label) makes the matching GUI.Button return true in the next frame.
+// the start program can show them, and a press (by label) makes the matching GUI.Button return true in the next frame;
+// typed text is what the next frame's text field returns.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,8 +26,7 @@ namespace UnityEngine
     public static class GUI
     {
         static readonly List<string> drawn = new List<string>();
-        static readonly List<string> shown = new List<string>();
-        static string pendingPress;
+        static string pendingPress, pendingText;
         static int drawnFrame = -1;
 
         public static Color color { get; set; } = Color.white;
@@ -37,7 +37,7 @@ namespace UnityEngine
             if (drawnFrame != Time.frameCount)
             {
                 drawnFrame = Time.frameCount;
-                shown.Clear(); shown.AddRange(drawn); drawn.Clear();
+                drawn.Clear();
             }
             drawn.Add(text);
         }
@@ -54,7 +54,22 @@ namespace UnityEngine
         public static void Label(Rect position, string text) { Record(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Record(text); }
         public static void Box(Rect position, string text) { Record(text); }
-        public static string TextField(Rect position, string text) { Record(text); return text; }
+        public static string TextField(Rect position, string text)
+        {
+            if (pendingText != null) { text = pendingText; pendingText = null; }
+            Record("<" + text + ">");
+            return text;
+        }
+
+        /// <summary>Types into the OnGUI text field: true when a text field took the text in the next frame.</summary>
+        public static bool Type(string text)
+        {
+            pendingText = text;
+            EngineLoop.Step();
+            var taken = pendingText == null;
+            pendingText = null;
+            return taken;
+        }
 
         /// <summary>Presses the OnGUI button with this label: true when a button took the press in the next frame.</summary>
         public static bool Press(string label)
@@ -69,8 +84,7 @@ namespace UnityEngine
         /// <summary>The labels and [buttons] the last whole frame's OnGUI drew.</summary>
         public static List<string> Labels()
         {
-            if (drawnFrame != Time.frameCount) return new List<string>(drawn);
-            return new List<string>(shown);
+            return drawnFrame == Time.frameCount ? new List<string>(drawn) : new List<string>();
         }
     }
 

@@ -187,7 +187,14 @@ namespace Follower
                 new AppsFlyerLauncher(Application.identifier, AppsFlyerDevKey).SetIsDebug(false).SetIsSandbox(false),
                 iap,
                 new MaxLauncher(MaxSdkKey),
-                new SwrveLauncher(SwrveAppId, SwrveApiKey));
+                new SwrveLauncher(SwrveAppId, SwrveApiKey, null, null, OnRemoteVarsUpdated));
+        }
+
+        // Swrve's resources arrived: the settings read from RemoteVars are read again.
+        private void OnRemoteVarsUpdated()
+        {
+            if (Singleton<HolidayEventController>.Instance != null)
+                Singleton<HolidayEventController>.Instance.OnRemoteVarsUpdated();
         }
 
         private void OnLaunchProgress(float progress)

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Five.Module.Launcher;
+using SwrveUnity;
 using UnityEngine;
 
 namespace Five
 {
-    // Remote-tunable settings: Get<T>(group, key) reads the value from the remote resources when they were given,
-    // else from the defaults shipped in Resources/remote_vars.json ({"group": {"key": "value"}}).
+    // Remote-tunable settings: Get<T>(group, key) reads the value from Swrve's user resources (resource = group,
+    // attribute = key) when they give it, else from the defaults shipped in Resources/remote_vars.json ({"group": {"key": "value"}}).
     public static class RemoteVars
     {
         private static Dictionary<string, Dictionary<string, string>> defaults;
@@ -14,6 +16,10 @@ namespace Five
         public static T Get<T>(string group, string key)
         {
             string value = Find(group, key);
+            if (SwrveLauncher.IsSDKInitialized)
+            {
+                value = SwrveComponent.Instance.SDK.ResourceManager.GetResourceAttribute(group, key, value);
+            }
             if (value == null)
             {
                 Debug.LogWarning("RemoteVars: no value for " + group + "/" + key);
