@@ -105,6 +105,7 @@ namespace Follower.Example
                 button.onClick.Invoke();
                 return;
             }
+            if (MNPopup.current != null && MNPopup.current.Press(label)) return;
             if (GUI.Press(label)) return;
             Report("no active button named or labelled '" + label + "'");
         }
@@ -142,6 +143,8 @@ namespace Follower.Example
             foreach (var field in Active<TMPro.TMP_InputField>()) Console.WriteLine("  " + Path(field.transform) + " [input]: " + field.text);
             foreach (var slider in Active<UnityEngine.UI.Slider>()) Console.WriteLine("  " + Path(slider.transform) + " [bar]: " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
             foreach (var label in GUI.Labels()) Console.WriteLine("  (GUI) " + label);
+            if (MNPopup.current != null)
+                Console.WriteLine("  (popup) " + MNPopup.current.title + " - " + MNPopup.current.message + " [" + string.Join(", ", MNPopup.current.labels) + "]");
         }
 
         static string Path(Transform t)
