@@ -75,6 +75,12 @@ namespace Follower.Example
             return UnityEngine.Object.FindObjectsOfType<T>().Where(c => !(c is Behaviour b) || b.enabled);
         }
 
+        // On screen: active, and not shrunk to nothing by its own or a parent's scale.
+        static IEnumerable<T> Shown<T>() where T : Component
+        {
+            return Active<T>().Where(c => { var s = c.transform.lossyScale; return s.x != 0f && s.y != 0f; });
+        }
+
         static void Click(string arg)
         {
             var parts = arg.Split(new[] { ' ' }, 2);
@@ -138,10 +144,10 @@ namespace Follower.Example
         static void Screen()
         {
             Console.WriteLine("scenes: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
-            foreach (var text in Active<TMPro.TMP_Text>())
+            foreach (var text in Shown<TMPro.TMP_Text>())
                 if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
-            foreach (var field in Active<TMPro.TMP_InputField>()) Console.WriteLine("  " + Path(field.transform) + " [input]: " + field.text);
-            foreach (var slider in Active<UnityEngine.UI.Slider>()) Console.WriteLine("  " + Path(slider.transform) + " [bar]: " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
+            foreach (var field in Shown<TMPro.TMP_InputField>()) Console.WriteLine("  " + Path(field.transform) + " [input]: " + field.text);
+            foreach (var slider in Shown<UnityEngine.UI.Slider>()) Console.WriteLine("  " + Path(slider.transform) + " [bar]: " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
             foreach (var label in GUI.Labels()) Console.WriteLine("  (GUI) " + label);
             if (MNPopup.current != null)
                 Console.WriteLine("  (popup) " + MNPopup.current.title + " - " + MNPopup.current.message + " [" + string.Join(", ", MNPopup.current.labels) + "]");

@@ -21,7 +21,7 @@ namespace Follower
 			new ShopBundle { id = "bundle.star",     name = "STAR BUNDLE",     coinValue = 5000,  cosmetics = new[] { "cosmetic_28", "cosmetic_22" } },
 			new ShopBundle { id = "bundle.legend",   name = "LEGEND BUNDLE",   coinValue = 10000, cosmetics = new[] { "cosmetic_17", "cosmetic_18" } },
 			new ShopBundleLimited { id = "bundle.winter2018", name = "WINTER BUNDLE", coinValue = 2000, cosmetics = new[] { "cosmetic_41", "cosmetic_42", "cosmetic_43" },
-				start = new DateTime(2018, 12, 1, 0, 0, 0, DateTimeKind.Utc), end = new DateTime(2019, 1, 7, 0, 0, 0, DateTimeKind.Utc) },
+				duration = TimeSpan.FromDays(3) },
 		};
 
 		public static ShopCoin GetCoin(string id)

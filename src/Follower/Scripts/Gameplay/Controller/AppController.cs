@@ -119,6 +119,10 @@ namespace Follower
             {
                 EventController.Init();
                 isEventsInitialized = true;
+
+                // the winter event runs while the holiday switch is on
+                EventController.GetAllEvents()[0].progress = RemoteVars.Get<int>("holiday2018", "is_active") == 1
+                    ? EventController.Progress.InProgress : EventController.Progress.NotStarted;
             }
         }
 
