@@ -92,7 +92,8 @@ namespace Follower
 
         public void Back()
         {
-
+            MenuController.Instance.ShowUserInterface();
+            Five.AdditiveSceneManager.Instance.Back();
         }
 
         #region HELPER_VARIABLES

@@ -17,6 +17,7 @@ namespace Follower {
         private void QueueReward(Mission mission) {
             if (!Cosmetics.IsCosmeticExist(mission.id)) return;
 
+            SecurePrefs.SetBool(Global.UserOwnedCosmetic + mission.id, true);
             MenuController.AddToNewCosmeticQueue(mission.id);
         }
 

@@ -25,7 +25,8 @@ namespace Follower
 
 		public bool IsLimitedPromoStarted()
 		{
-			return DateTime.UtcNow >= Start;
+			DateTime start = Start;
+			return DateTime.UtcNow >= start;
 		}
 
 		public bool IsLimitedPromoExpired()

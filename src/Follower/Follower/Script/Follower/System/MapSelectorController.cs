@@ -267,6 +267,7 @@ namespace Follower
 
 				UpdateMapUI(false);
 				UpdateButtonAndBubbleUI(true);
+				SceneSingleton<MenuController>.Instance.SetMapMenu();
 			}
 			else
 			{
