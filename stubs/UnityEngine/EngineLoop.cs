@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -65,20 +66,29 @@ namespace UnityEngine
         {
             Time.Advance();
             LoadRequestedScenes();
-            foreach (var mb in Live())
-                if (!mb.started && mb.isActiveAndEnabled)
+            var live = Live();
+            foreach (var mb in live)
+                if (!mb.started && !mb.destroyed && mb.isActiveAndEnabled)
                 {
                     mb.started = true;
-                    if (Message(mb, "Start", new object[0]) is IEnumerator routine) mb.StartCoroutine(routine);
+                    if (Message(mb, "Start", NoArguments) is IEnumerator routine) mb.StartCoroutine(routine);
                 }
-            foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Message(mb, "Update", new object[0]);
+            Send(live, "Update");
             foreach (var hook in AfterUpdate.ToList()) Guard(hook);
             Coroutines.Step();
             Guard(() => DG.Tweening.Core.TweenEngine.Step(Time.deltaTime, Time.unscaledDeltaTime));
-            foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Message(mb, "LateUpdate", new object[0]);
-            foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Message(mb, "OnGUI", new object[0]);
+            Send(live, "LateUpdate");
+            Send(live, "OnGUI");
             EndOfFrame();
         }
+
+        static void Send(List<MonoBehaviour> live, string message)
+        {
+            foreach (var mb in live)
+                if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Message(mb, message, NoArguments);
+        }
+
+        static readonly object[] NoArguments = new object[0];
 
         static List<MonoBehaviour> Live()
         {
@@ -123,11 +133,12 @@ namespace UnityEngine
 
         // ---- messages ---------------------------------------------------------------------------------------
 
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methodCache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+        static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
+        static readonly Dictionary<(Type, string), Func<object, object>> callCache = new Dictionary<(Type, string), Func<object, object>>();
 
         static MethodInfo[] Methods(Type type, string name)
         {
-            var key = new KeyValuePair<Type, string>(type, name);
+            var key = (type, name);
             if (methodCache.TryGetValue(key, out var found)) return found;
             var list = new List<MethodInfo>();
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
@@ -139,10 +150,34 @@ namespace UnityEngine
         /// <summary>Calls a message (a method by name, any visibility) as Unity does; exceptions are logged.</summary>
         public static object Message(object target, string name, object[] args)
         {
+            if (args.Length == 0)
+            {
+                var call = Call(target.GetType(), name);
+                if (call == null) return null;
+                try { return call(target); }
+                catch (Exception e) { Report(e); return null; }
+            }
             var method = Methods(target.GetType(), name).FirstOrDefault(m => m.GetParameters().Length == args.Length);
             if (method == null) return null;
             try { return method.Invoke(target, args); }
             catch (Exception e) { Report(e); return null; }
+        }
+
+        // A compiled call of a parameterless message, or null when the type has none.
+        static Func<object, object> Call(Type type, string name)
+        {
+            if (callCache.TryGetValue((type, name), out var call)) return call;
+            var method = Methods(type, name).FirstOrDefault(m => m.GetParameters().Length == 0 && !m.ContainsGenericParameters);
+            if (method != null)
+            {
+                var target = Expression.Parameter(typeof(object));
+                Expression body = Expression.Call(Expression.Convert(target, method.DeclaringType), method);
+                body = method.ReturnType == typeof(void)
+                    ? Expression.Block(body, Expression.Constant(null))
+                    : (Expression)Expression.Convert(body, typeof(object));
+                call = Expression.Lambda<Func<object, object>>(body, target).Compile();
+            }
+            return callCache[(type, name)] = call;
         }
 
         internal static bool HasMessage(object target, string name) { return Methods(target.GetType(), name).Length > 0; }
