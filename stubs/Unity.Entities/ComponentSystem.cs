@@ -83,8 +83,18 @@ namespace Unity.Entities
         /// <summary>The active-in-hierarchy objects carrying every one of the given component types.</summary>
         internal static List<GameObject> Matching(IEnumerable<Type> types)
         {
-            var wanted = types.ToArray();
-            return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go => wanted.All(t => go.GetComponent(t) != null)).ToList();
+            // every object has a Transform: start from the rarest other component type the filter names
+            var wanted = types.Where(t => !typeof(Transform).IsAssignableFrom(t)).Distinct().ToArray();
+            if (wanted.Length == 0) return UnityEngine.Object.FindObjectsOfType<GameObject>().ToList();
+            var first = wanted.Select(t => EngineLoop.ComponentsOf(t)).OrderBy(list => list.Count).First();
+            var result = new List<GameObject>();
+            var seen = new HashSet<GameObject>();
+            foreach (var c in first)
+            {
+                var go = c.gameObject;
+                if (go.activeInHierarchy && seen.Add(go) && wanted.All(t => go.GetComponent(t) != null)) result.Add(go);
+            }
+            return result;
         }
 
         internal static FieldInfo[] ComponentFields(Type filter)

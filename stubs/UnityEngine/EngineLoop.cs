@@ -82,10 +82,19 @@ namespace UnityEngine
             EndOfFrame();
         }
 
+        static readonly Dictionary<string, Dictionary<Type, Func<object, object>>> frameCalls = new Dictionary<string, Dictionary<Type, Func<object, object>>>();
+
         static void Send(List<MonoBehaviour> live, string message)
         {
+            if (!frameCalls.TryGetValue(message, out var calls)) frameCalls[message] = calls = new Dictionary<Type, Func<object, object>>();
             foreach (var mb in live)
-                if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Message(mb, message, NoArguments);
+            {
+                var type = mb.GetType();
+                if (!calls.TryGetValue(type, out var call)) calls[type] = call = Call(type, message);
+                if (call == null || !mb.started || mb.destroyed || !mb.isActiveAndEnabled) continue;
+                try { call(mb); }
+                catch (Exception e) { Report(e); }
+            }
         }
 
         static readonly object[] NoArguments = new object[0];
@@ -192,9 +201,26 @@ namespace UnityEngine
             if (scopes.Count > 0) scopes.Peek().created.Add(go);
         }
 
+        static readonly Dictionary<Type, List<Component>> byType = new Dictionary<Type, List<Component>>();
+
         internal static void Register(Component component)
         {
             if (component is MonoBehaviour mb) behaviours.Add(mb);
+            if (!byType.TryGetValue(component.GetType(), out var list)) byType[component.GetType()] = list = new List<Component>();
+            list.Add(component);
+        }
+
+        /// <summary>Every live component of this type or a type derived from it, in any scene or prefab.</summary>
+        internal static List<Component> ComponentsOf(Type type)
+        {
+            var result = new List<Component>();
+            foreach (var pair in byType)
+                if (type.IsAssignableFrom(pair.Key))
+                {
+                    pair.Value.RemoveAll(c => c.destroyed);
+                    result.AddRange(pair.Value);
+                }
+            return result;
         }
 
         internal static SceneData SceneForNewObject()
@@ -258,6 +284,7 @@ namespace UnityEngine
                 else go.sceneData?.roots.Remove(go);
                 foreach (var c in go.components) c.destroyed = true;
                 go.destroyed = true;
+                GameObject.hierarchyVersion++;
                 return;
             }
             if (obj is Component component && !(obj is Transform))
@@ -348,6 +375,7 @@ namespace UnityEngine
         {
             foreach (var root in scene.roots.ToList()) DestroyNow(root);
             scene.isRunning = false;
+            GameObject.hierarchyVersion++;
             LoadedScenes.Remove(scene);
             if (ActiveScene == scene) ActiveScene = LoadedScenes.FirstOrDefault();
             SceneManager.RaiseUnloaded(new Scene(scene));
@@ -393,7 +421,8 @@ namespace UnityEngine
         /// </summary>
         public static void Reset(params Assembly[] gameAssemblies)
         {
-            objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); timedDestroys.Clear();
+            objects.Clear(); behaviours.Clear(); byType.Clear();
+            GameObject.hierarchyVersion++; destroyQueue.Clear(); timedDestroys.Clear();
             loadRequests.Clear(); loadOperations.Clear(); unloadRequests.Clear(); prefabCache.Clear();
             LoadedScenes.Clear(); ActiveScene = null; scopes.Clear();
             DontDestroyScene = new SceneData("DontDestroyOnLoad", true);

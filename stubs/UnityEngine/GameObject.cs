@@ -35,14 +35,20 @@ namespace UnityEngine
         public bool activeSelf { get { return active; } }
         public bool isStatic { get; set; }
 
+        // Any change of an active flag, a parent, a scene or a destruction makes every cached activeInHierarchy stale.
+        internal static int hierarchyVersion;
+        int activeVersion = -1;
+        bool activeCached;
+
         public bool activeInHierarchy
         {
             get
             {
-                if (!active || destroyed) return false;
-                var parent = transform.parent;
-                if (parent != null) return parent.gameObject.activeInHierarchy;
-                return sceneData != null && sceneData.isRunning;
+                if (activeVersion == hierarchyVersion) return activeCached;
+                var parent = transform.parentRef;
+                activeCached = active && !destroyed && (parent != null ? parent.gameObject.activeInHierarchy : sceneData != null && sceneData.isRunning);
+                activeVersion = hierarchyVersion;
+                return activeCached;
             }
         }
 
@@ -52,6 +58,7 @@ namespace UnityEngine
         {
             if (active == value) return;
             active = value;
+            hierarchyVersion++;
             EngineLoop.Refresh(this);
         }
 
@@ -62,6 +69,7 @@ namespace UnityEngine
             if (sceneData == target) return;
             sceneData?.roots.Remove(this);
             sceneData = target;
+            hierarchyVersion++;
             target.roots.Add(this);
             EngineLoop.Refresh(this);
         }

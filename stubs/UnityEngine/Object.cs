@@ -102,7 +102,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             if (typeof(Component).IsAssignableFrom(typeof(T)))
-                return EngineLoop.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).OfType<T>().ToArray();
+                return EngineLoop.ComponentsOf(typeof(T)).Where(c => c.gameObjectRef.activeInHierarchy).Cast<T>().ToArray();
             if (typeof(T) == typeof(GameObject))
                 return EngineLoop.LiveObjects().Where(g => g.activeInHierarchy).Cast<T>().ToArray();
             return new T[0];

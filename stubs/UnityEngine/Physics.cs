@@ -148,7 +148,7 @@ namespace UnityEngine
             foreach (var c in Collider.all)
             {
                 if (count >= results.Length) break;
-                if (!c.Live || !InMask(c, layerMask)) continue;
+                if (!InMask(c, layerMask) || !c.Live) continue;
                 var reach = radius + c.BoundingRadius();
                 if ((c.WorldCenter() - position).sqrMagnitude > reach * reach) continue;
                 if ((c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) results[count++] = c;
@@ -211,24 +211,30 @@ namespace UnityEngine
                 if (rb != null && !rb.detectCollisions) continue;
                 shapes.Add(new Shape { collider = c, rigidbody = rb, center = c.WorldCenter(), reach = c.BoundingRadius(), trigger = c.isTrigger });
             }
-            // Sweep along x: only shapes whose x ranges meet are compared.
+            // Sweep along x from each trigger: only shapes whose x ranges meet it are compared.
             shapes.Sort((p, q) => (p.center.x - p.reach).CompareTo(q.center.x - q.reach));
+            var maxReach = 0f;
+            foreach (var shape in shapes) maxReach = Mathf.Max(maxReach, shape.reach);
             var now = new HashSet<long>();
             var entered = new List<KeyValuePair<Collider, Collider>>();
             for (var i = 0; i < shapes.Count; i++)
             {
                 var a = shapes[i];
+                if (!a.trigger) continue;
+                var minX = a.center.x - a.reach - 2f * maxReach;
                 var maxX = a.center.x + a.reach;
-                for (var j = i + 1; j < shapes.Count; j++)
+                int lo = 0, hi = shapes.Count;
+                while (lo < hi) { var mid = (lo + hi) / 2; if (shapes[mid].center.x - shapes[mid].reach < minX) lo = mid + 1; else hi = mid; }
+                for (var j = lo; j < shapes.Count; j++)
                 {
                     var b = shapes[j];
                     if (b.center.x - b.reach > maxX) break;
-                    if (!a.trigger && !b.trigger) continue;
-                    if (ReferenceEquals(a.rigidbody, b.rigidbody)) continue;   // both without a body, or parts of one body
+                    if (j == i || ReferenceEquals(a.rigidbody, b.rigidbody)) continue;   // both without a body, or parts of one body
                     var reach = a.reach + b.reach;
-                    if ((a.center - b.center).sqrMagnitude > reach * reach || !Overlap(a.collider, b.collider)) continue;
+                    if ((a.center - b.center).sqrMagnitude > reach * reach) continue;
                     int idA = a.collider.GetInstanceID(), idB = b.collider.GetInstanceID();
                     var key = idA < idB ? ((long)idA << 32) | (uint)idB : ((long)idB << 32) | (uint)idA;
+                    if (now.Contains(key) || !Overlap(a.collider, b.collider)) continue;
                     now.Add(key);
                     if (!touching.Contains(key)) entered.Add(new KeyValuePair<Collider, Collider>(a.collider, b.collider));
                 }

@@ -24,10 +24,13 @@ namespace UnityEngine
         internal Bounds WorldBox(Vector3 size)
         {
             var t = transform;
-            var box = new Bounds(t.position, Vector3.zero);
+            var position = t.position;
+            var rotation = t.rotation;
+            var scale = t.lossyScale;
+            var box = new Bounds(position, Vector3.zero);
             var h = size * 0.5f;
             for (var i = 0; i < 8; i++)
-                box.Encapsulate(t.TransformPoint(new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
+                box.Encapsulate(position + rotation * Vector3.Scale(scale, new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
             return box;
         }
 
@@ -35,18 +38,28 @@ namespace UnityEngine
 
         internal static void Reset() { all.Clear(); }
 
+        [NonSerialized] bool ready, listened;
+
         internal static void Step()
         {
             all.RemoveAll(r => r.destroyed);
             var cam = Camera.main;
+            var view = cam == null ? null : new View(cam);
             foreach (var r in all.ToArray())
             {
                 if (r.destroyed) continue;
                 var go = r.gameObjectRef;
                 var live = r.enabled && go.activeInHierarchy;
                 // A new object is first seen once its scripts have started (they set themselves up in Start).
-                if (live && go.components.OfType<MonoBehaviour>().Any(m => !m.started && m.isActiveAndEnabled)) continue;
-                var seen = live && cam != null && InView(cam, r.WorldBounds());
+                if (live && !r.ready)
+                {
+                    if (go.components.OfType<MonoBehaviour>().Any(m => !m.started && m.isActiveAndEnabled)) continue;
+                    r.ready = true;
+                    // only scripts hear of visibility: an object without a listener is not followed
+                    r.listened = go.components.OfType<MonoBehaviour>().Any(m => EngineLoop.HasMessage(m, "OnBecameVisible") || EngineLoop.HasMessage(m, "OnBecameInvisible"));
+                }
+                if (!r.listened && r.ready) continue;
+                var seen = live && view != null && view.Sees(r.WorldBounds());
                 if (seen == r.isVisible) continue;
                 r.isVisible = seen;
                 foreach (var mb in go.GetComponents<MonoBehaviour>())
@@ -54,15 +67,32 @@ namespace UnityEngine
             }
         }
 
-        // The bounds' centre is in the view, with a margin of the bounds' extent.
-        static bool InView(Camera cam, Bounds b)
+        // The main camera's view this frame: a bounds is seen when its centre is in the view, with a margin of its extent.
+        sealed class View
         {
-            var v = cam.WorldToViewportPoint(b.center);
-            if (v.z <= 0f) return false;
-            var r = b.extents.magnitude;
-            var mx = Mathf.Abs(cam.WorldToViewportPoint(b.center + cam.transform.right * r).x - v.x);
-            var my = Mathf.Abs(cam.WorldToViewportPoint(b.center + cam.transform.up * r).y - v.y);
-            return v.x >= -mx && v.x <= 1f + mx && v.y >= -my && v.y <= 1f + my;
+            readonly Vector3 position;
+            readonly Quaternion inverse;
+            readonly bool orthographic;
+            readonly float size, tanHalf, aspect;
+
+            public View(Camera cam)
+            {
+                position = cam.transform.position;
+                inverse = Quaternion.Inverse(cam.transform.rotation);
+                orthographic = cam.orthographic;
+                size = cam.orthographicSize;
+                tanHalf = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+                aspect = cam.aspect;
+            }
+
+            public bool Sees(Bounds b)
+            {
+                var local = inverse * (b.center - position);
+                if (local.z <= 0f) return false;
+                var halfHeight = orthographic ? size : local.z * tanHalf;
+                var r = b.extents.magnitude;
+                return Mathf.Abs(local.x) <= halfHeight * aspect + r && Mathf.Abs(local.y) <= halfHeight + r;
+            }
         }
     }
 

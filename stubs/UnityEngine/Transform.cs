@@ -8,12 +8,34 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        internal Transform parentRef;
+        // Any change of a local value or a parent anywhere makes every cached world value stale.
+        internal static int version;
+        internal Transform parentRefField;
         internal List<Transform> children = new List<Transform>();
-        public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Vector3 localScale { get; set; } = Vector3.one;
+        Vector3 position0, scale0 = Vector3.one, worldPosition, worldScale;
+        Quaternion rotation0 = Quaternion.identity, worldRotation;
+        int cachedVersion = -1;
+
+        internal Transform parentRef { get { return parentRefField; } set { parentRefField = value; version++; GameObject.hierarchyVersion++; } }
+        public Vector3 localPosition { get { return position0; } set { position0 = value; version++; } }
+        public Quaternion localRotation { get { return rotation0; } set { rotation0 = value; version++; } }
+        public Vector3 localScale { get { return scale0; } set { scale0 = value; version++; } }
         public bool hasChanged { get; set; }
+
+        void World()
+        {
+            if (cachedVersion == version) return;
+            var p = parentRefField;
+            if (p == null) { worldPosition = position0; worldRotation = rotation0; worldScale = scale0; }
+            else
+            {
+                p.World();
+                worldRotation = p.worldRotation * rotation0;
+                worldScale = Vector3.Scale(p.worldScale, scale0);
+                worldPosition = p.worldPosition + p.worldRotation * Vector3.Scale(p.worldScale, position0);
+            }
+            cachedVersion = version;
+        }
 
         public Transform parent { get { return parentRef; } set { SetParent(value); } }
         public Transform root { get { var t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
@@ -23,19 +45,19 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentRef == null ? localPosition : parentRef.TransformPoint(localPosition); }
+            get { World(); return worldPosition; }
             set { localPosition = parentRef == null ? value : parentRef.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parentRef == null ? localRotation : parentRef.rotation * localRotation; }
+            get { World(); return worldRotation; }
             set { localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
         }
 
         public Vector3 lossyScale
         {
-            get { return parentRef == null ? localScale : Vector3.Scale(parentRef.lossyScale, localScale); }
+            get { World(); return worldScale; }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
