@@ -19,6 +19,7 @@ namespace Follower.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
             Debug.output = Log;
             EngineLoop.Reset(typeof(SceneTable).Assembly);
+            UnityEngine.Random.InitState(7);   // the same bots and spawns every run
             if (start) Example.Program.Start();
         }
 

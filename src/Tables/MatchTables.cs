@@ -147,9 +147,10 @@ namespace Follower
                 Entry(trigger, EventTriggerType.PointerUp, touch, "OnRelease");
                 new GameObject("EventSystem").AddComponent<EventSystem>();
 
-                // The bots' first targets: indexes into the map's followersSpawnerPosition (every map has nine areas).
+                // The bots' first targets: indexes into the map's followersSpawnerPosition (every map has nine areas),
+                // one a bot, the corners first; NPCManager.Setup (NPCManager.cs:51,69) sends every bot to the last one.
                 NPCManager npcs = new GameObject("NPCManager").AddComponent<NPCManager>();
-                npcs.npcTargets = new[] { 4, 0, 2, 6, 8, 1, 3, 5, 7 };
+                npcs.npcTargets = new[] { 0, 2, 6, 8, 1, 3, 5, 7, 4 };
 
                 new GameObject("MissionManager").AddComponent<MissionManager>();
 
@@ -748,7 +749,7 @@ namespace Follower
                 ResultClassicController.UserInterface.TypeTwo two = new ResultClassicController.UserInterface.TypeTwo();
                 ui.typeTwo = two;
                 two.itself = UI("TypeTwo", canvas);
-                two.textRank = Label("Rank", two.itself);
+                two.textRank = Label("Value", UI("Rank", two.itself));
                 two.particleWin = UI("ParticleWin", two.itself).gameObject;
                 RectTransform ranking = UI("Ranking", two.itself);
                 RankResultUIController rows = ranking.gameObject.AddComponent<RankResultUIController>();

@@ -63,6 +63,8 @@ namespace Follower
                         highScoreValue.text = "CLASSIC MODE - BEST : " + Five.SecurePrefs.GetLong("user_best_classic_score").Format();
                     else if (mode == 1)
                         highScoreValue.text = "SOLO MODE - BEST : " + Five.SecurePrefs.GetInt("user_best_solo_score_follower").Format();
+                    else if (mode == 2)
+                        highScoreValue.text = "STAY MODE - BEST : " + Five.SecurePrefs.GetLong("user_best_classic_score").Format();
                 }
             }
 

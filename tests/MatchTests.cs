@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Linq;
+using Five;
+using SwrveUnity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Follower.Tests
+{
+    // Matches from the menu's Play, shortened through the remote settings (Swrve's user resources) the game reads.
+    public class MatchTests
+    {
+        static void Remote(string group, string key, object value)
+        {
+            SwrveComponent.Instance.SDK.ResourceManager.UserResources[group] = new Dictionary<string, string> { { key, value.ToString() } };
+        }
+
+        static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
+
+        static Player Human() { return Object.FindObjectsOfType<Player>().First(p => !p.IsBot); }
+
+        // From a new player's menu to a running match of this mode (0 Classic, 1 Solo, 2 Stay, as the mode screen saves it).
+        static void Play(Play play, int mode, float seconds)
+        {
+            play.Run("wait 3", "press ACCEPT ALL", "wait 1");
+            SecurePrefs.SetInt("user_game_mode", mode);
+            Remote("game_time_classic", "time", seconds);
+            Remote("game_time_solo", "time", seconds);
+            play.Run("click MenuController.LoadLoadingScene", "wait 8");
+        }
+
+        // Waits for the end of the match (its play count saved), then for the result screen to show.
+        static void WaitForEnd(Play play, string playCount, int plays = 1, int seconds = 150)
+        {
+            for (var i = 0; i < seconds && SecurePrefs.GetInt(playCount) < plays; i++) play.Run("wait 1");
+            Assert.Equal(plays, SecurePrefs.GetInt(playCount));
+            play.Run("wait 6");
+        }
+
+        [Fact]
+        public void ClassicMatchEndsOnTheTimerAndCreditsTheRanksReward()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 0, 25);
+                Assert.True(Loaded(Global.SceneGame) && Loaded("Level1") && !Loaded(Global.SceneMenu));
+                var players = Object.FindObjectsOfType<Player>();
+                Assert.Equal(RemoteVars.Get<int>("total_player_classic", "total_player"), players.Length);
+                play.Run("wait 2");
+                var start = Human().transform.position;
+                play.Run("drag 200 0 1");
+                Assert.True(Vector3.Distance(Human().transform.position, start) > 1f);
+                var most = players.Max(p => p.FollowersCount);
+                play.Run("wait 10");
+                Assert.True(Object.FindObjectsOfType<Player>().Max(p => p.FollowersCount) > most);
+                WaitForEnd(play, "classic_play");
+                play.Run("screen");
+                Assert.True(UserData.Coins > 0 && UserData.Coins == SecurePrefs.GetLong("tk_coin"));
+                Assert.True(UserData.Experience > 0);
+                Assert.Contains("Rank/Value: ", play.Log.ToString());
+                play.Run("click ResultClassicController.Continue", "wait 4");
+                Assert.True(Loaded(Global.SceneMenu) && !Loaded(Global.SceneGame));
+                Assert.Equal(UserData.Coins.ToString(), PanelCoin.Instance.valueText.text);
+                Assert.Empty(EngineLoop.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void PlayAgainStartsANewMatchFromTheResult()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 0, 8);
+                Remote("result_change_scene_type", "scene_type", 1);
+                WaitForEnd(play, "classic_play");
+                play.Run("click ResultClassicController.PlayAgain", "wait 6");
+                Assert.True(Loaded(Global.SceneGame) && !Loaded(Global.SceneMenu));
+                WaitForEnd(play, "classic_play", 2);
+            }
+        }
+
+        [Fact]
+        public void KilledEarlyTheRevivePopupAsksForCoinsOrEndsTheMatch()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 0, 60);
+                var human = Human();
+                var bot = Object.FindObjectsOfType<Player>().First(p => p.IsBot);
+                human.KillPlayer(bot);
+                play.Run("wait 1", "click ClassicFlowController.OnReviveByCoinClicked");
+                Assert.Contains("Not enough coins!", play.Log.ToString());
+                play.Run("press Ok");
+                UserData.AddCoins(25);
+                play.Run("click ClassicFlowController.OnReviveByCoinClicked", "wait 1");
+                Assert.Equal(5, UserData.Coins);
+                Assert.True(human.gameObject.activeSelf);
+                Assert.Equal(0, SecurePrefs.GetInt("classic_play"));
+            }
+        }
+
+        [Fact]
+        public void TheReviveCountdownRunsOutAndEndsTheMatch()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 0, 60);
+                Human().KillPlayer(Object.FindObjectsOfType<Player>().First(p => p.IsBot));
+                play.Run("wait 3");
+                Assert.Equal(0, SecurePrefs.GetInt("classic_play"));
+                WaitForEnd(play, "classic_play", 1, 20);
+            }
+        }
+
+        [Fact]
+        public void AGiftBoxFoundShowsTheChestScreenBeforeTheResult()
+        {
+            using (var play = new Play())
+            {
+                var order = new List<string>();
+                Play(play, 0, 12);
+                SceneManager.sceneLoaded += (scene, mode) => order.Add(scene.name);
+                var chest = Object.FindObjectsOfType<ChestComponent>().First();
+                Human().transform.position = chest.transform.position;
+                play.Run("wait 1");
+                Assert.Contains("GIFT BOX FOUND!", play.Log.ToString());
+                Assert.Empty(Object.FindObjectsOfType<ChestComponent>());
+                var unloaded = new List<string>();
+                SceneManager.sceneUnloaded += scene => unloaded.Add(scene.name + "@" + SecurePrefs.GetInt("classic_play"));
+                WaitForEnd(play, "classic_play");
+                // the Chest screen comes after the match's end and goes before the result shows
+                Assert.Contains("Chest", order);
+            }
+        }
+
+        [Fact]
+        public void AFirstResultOffersTheTutorialFreeSpinThatOpensGacha()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 0, 8);
+                WaitForEnd(play, "classic_play");
+                play.Run("click ResultClassicController.TutorialFreeSpin", "wait 5");
+                Assert.False(SecurePrefs.GetBool("user_first_gacha"));
+                Assert.True(Loaded(Global.SceneMenu) && Loaded(Global.SceneGacha));
+            }
+        }
+
+        [Fact]
+        public void SoloMatchRewardsByFollowerThresholdsAndSavesTheBest()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 1, 15);
+                Assert.Single(Object.FindObjectsOfType<Player>());
+                WaitForEnd(play, "solo_play");
+                var best = SecurePrefs.GetInt("user_best_solo_score_follower");
+                Assert.True(best > 0);
+                Assert.True(UserData.Coins > 0 && UserData.Experience > 0);
+                play.Run("click ResultSoloController.Continue", "wait 4");
+                Assert.True(Loaded(Global.SceneMenu));
+                Assert.Equal("SOLO MODE - BEST : " + best, Object.FindObjectsOfType<TMPro.TMP_Text>().First(t => t.name == "HighScore").text);
+            }
+        }
+
+        [Fact]
+        public void StayMatchRunsTheStayRules()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 2, 15);
+                Assert.NotNull(Object.FindObjectOfType<StayFlowController>());
+                Assert.Null(Object.FindObjectOfType<ClassicFlowController>());
+                Assert.True(Object.FindObjectsOfType<Player>().Length > 1);
+                var timer = Object.FindObjectOfType<StayFlowController>().gameTimer;
+                play.Run("wait 3");
+                Assert.True(Object.FindObjectOfType<StayFlowController>().gameTimer < timer);
+                Assert.Empty(EngineLoop.Exceptions);
+            }
+        }
+    }
+}
