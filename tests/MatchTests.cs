@@ -87,8 +87,7 @@ namespace Follower.Tests
             {
                 Play(play, 0, 60);
                 var human = Human();
-                var bot = Object.FindObjectsOfType<Player>().First(p => p.IsBot);
-                human.KillPlayer(bot);
+                human.KillPlayer();   // as a bigger crowd takes the player's last follower
                 play.Run("wait 1", "click ClassicFlowController.OnReviveByCoinClicked");
                 Assert.Contains("Not enough coins!", play.Log.ToString());
                 play.Run("press Ok");
@@ -106,7 +105,7 @@ namespace Follower.Tests
             using (var play = new Play())
             {
                 Play(play, 0, 60);
-                Human().KillPlayer(Object.FindObjectsOfType<Player>().First(p => p.IsBot));
+                Human().KillPlayer();
                 play.Run("wait 3");
                 Assert.Equal(0, SecurePrefs.GetInt("classic_play"));
                 WaitForEnd(play, "classic_play", 1, 20);
