@@ -11,7 +11,7 @@ namespace Follower.Tests
     // Matches from the menu's Play, shortened through the remote settings (Swrve's user resources) the game reads.
     public class MatchTests
     {
-        static void Remote(string group, string key, object value)
+        internal static void Remote(string group, string key, object value)
         {
             SwrveComponent.Instance.SDK.ResourceManager.UserResources[group] = new Dictionary<string, string> { { key, value.ToString() } };
         }
@@ -21,7 +21,7 @@ namespace Follower.Tests
         static Player Human() { return Object.FindObjectsOfType<Player>().First(p => !p.IsBot); }
 
         // From a new player's menu to a running match of this mode (0 Classic, 1 Solo, 2 Stay, as the mode screen saves it).
-        static void Play(Play play, int mode, float seconds)
+        internal static void Play(Play play, int mode, float seconds)
         {
             play.Run("wait 3", "press ACCEPT ALL", "wait 1");
             SecurePrefs.SetInt("user_game_mode", mode);
@@ -31,7 +31,7 @@ namespace Follower.Tests
         }
 
         // Waits for the end of the match (its play count saved), then for the result screen to show.
-        static void WaitForEnd(Play play, string playCount, int plays = 1, int seconds = 150)
+        internal static void WaitForEnd(Play play, string playCount, int plays = 1, int seconds = 150)
         {
             for (var i = 0; i < seconds && SecurePrefs.GetInt(playCount) < plays; i++) play.Run("wait 1");
             Assert.Equal(plays, SecurePrefs.GetInt(playCount));

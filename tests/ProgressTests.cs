@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using Five;
-using SwrveUnity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,13 +8,6 @@ namespace Follower.Tests
 {
     public class ProgressTests
     {
-        static void ToMatch(Play play, float seconds)
-        {
-            play.Run("wait 3", "press ACCEPT ALL", "wait 1");
-            SwrveComponent.Instance.SDK.ResourceManager.UserResources["game_time_classic"] = new Dictionary<string, string> { { "time", seconds.ToString() } };
-            play.Run("click MenuController.LoadLoadingScene", "wait 8");
-        }
-
         static float MissionValue(string id) { return MissionSet.Current.GetData(id).value; }
 
         [Fact]
@@ -43,9 +34,8 @@ namespace Follower.Tests
         {
             using (var play = new Play())
             {
-                ToMatch(play, 10);
-                for (var i = 0; i < 60 && SecurePrefs.GetInt("classic_play") == 0; i++) play.Run("wait 1");
-                play.Run("wait 6");
+                MatchTests.Play(play, 0, 10);
+                MatchTests.WaitForEnd(play, "classic_play");
                 Assert.Equal(1f, MissionValue("cosmetic_11"));   // Play3TimesInClassicMode
                 Assert.Equal(1f, MissionValue("cosmetic_8"));    // Play20Times
                 Assert.Contains("\"objective\":39,\"value\":1", SecurePrefs.GetString("mission_data"));
@@ -84,7 +74,7 @@ namespace Follower.Tests
             using (var play = new Play())
             {
                 SecurePrefs.SetString("user_map_scene_name", "Level3");   // the winter map, equipped
-                ToMatch(play, 30);
+                MatchTests.Play(play, 0, 30);
                 var snowmen = Object.FindObjectsOfType<SnowmanComponent>();
                 Assert.NotEmpty(snowmen);
                 play.Run("wait 2");

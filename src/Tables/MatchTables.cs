@@ -930,16 +930,12 @@ namespace Follower
             // A button bound to a public method of the screen's controller, with its caption.
             private static RectTransform Labelled(string name, Transform parent, Object target, string method, string caption)
             {
-                RectTransform button = Button(name, parent.gameObject, target, method);
-                Label("Label", button, caption);
-                return button;
+                return ScreenButton(name, parent.gameObject, target, method, caption);
             }
 
             private static TextMeshProUGUI Label(string name, Transform parent, string text = "")
             {
-                TextMeshProUGUI label = UI(name, parent).gameObject.AddComponent<TextMeshProUGUI>();
-                label.text = text;
-                return label;
+                return ScreenText(name, parent.gameObject, text);
             }
         }
     }
