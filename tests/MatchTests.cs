@@ -54,6 +54,9 @@ namespace Follower.Tests
                 var most = players.Max(p => p.FollowersCount);
                 play.Run("wait 10");
                 Assert.True(Object.FindObjectsOfType<Player>().Max(p => p.FollowersCount) > most);
+                var target = typeof(NPC).GetField("targetSpawnPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var bots = Object.FindObjectsOfType<NPC>();
+                Assert.True(bots.Length > 1 && bots.Select(bot => target.GetValue(bot)).Distinct().Count() == bots.Length);   // each bot its own start area
                 WaitForEnd(play, "classic_play");
                 play.Run("screen");
                 Assert.True(UserData.Coins > 0 && UserData.Coins == SecurePrefs.GetLong("tk_coin"));
@@ -96,6 +99,8 @@ namespace Follower.Tests
                 Assert.Equal(5, UserData.Coins);
                 Assert.True(human.gameObject.activeSelf);
                 Assert.Equal(0, SecurePrefs.GetInt("classic_play"));
+                human.KillPlayer();   // one revive a match: killed again, it ends
+                WaitForEnd(play, "classic_play", 1, 20);
             }
         }
 
@@ -120,6 +125,7 @@ namespace Follower.Tests
                 var order = new List<string>();
                 Play(play, 0, 12);
                 SceneManager.sceneLoaded += (scene, mode) => order.Add(scene.name);
+                Assert.Equal(5, Object.FindObjectsOfType<ChestComponent>().Length);   // one on each of the map's five places
                 var chest = Object.FindObjectsOfType<ChestComponent>().First();
                 Human().transform.position = chest.transform.position;
                 play.Run("wait 1");
@@ -147,13 +153,40 @@ namespace Follower.Tests
         }
 
         [Fact]
+        public void AfterTheTutorialTheResultOffersAFreeSkinThenADoubleRewardInTurn()
+        {
+            using (var play = new Play())
+            {
+                Play(play, 0, 8);
+                SecurePrefs.SetBool("user_first_gacha", false);   // the tutorial spin already taken
+                Remote("result_reward_type", "reward_type", 1);
+                WaitForEnd(play, "classic_play");
+                play.Run("click ResultClassicController.FreeSkin", "wait 4");
+                var skin = SecurePrefs.GetString("user_equipped_cosmetic");
+                Assert.True(Loaded(Global.SceneMenu) && Cosmetics.IsUnlocked(skin) && !SecurePrefs.GetBool("user_cosmetic_" + skin));
+                var earned = SecurePrefs.GetLong("tk_coin");
+                play.Run("click MenuController.LoadLoadingScene", "wait 8");
+                WaitForEnd(play, "classic_play", 2);
+                var coins = UserData.Coins;
+                play.Run("click ResultClassicController.DoubleReward", "wait 3");
+                Assert.Equal(coins + SecurePrefs.GetLong("tk_coin") - earned, UserData.Coins);
+                Assert.Equal(skin, SecurePrefs.GetString("user_equipped_cosmetic"));
+            }
+        }
+
+        [Fact]
         public void SoloMatchRewardsByFollowerThresholdsAndSavesTheBest()
         {
             using (var play = new Play())
             {
-                Play(play, 1, 15);
+                Play(play, 1, 10);
                 Assert.Single(Object.FindObjectsOfType<Player>());
+                Remote("result_change_scene_type", "scene_type", 1);
                 WaitForEnd(play, "solo_play");
+                play.Run("click ResultSoloController.PlayAgain", "wait 6");
+                Assert.True(Loaded(Global.SceneGame) && !Loaded(Global.SceneMenu));
+                Remote("result_change_scene_type", "scene_type", 0);
+                WaitForEnd(play, "solo_play", 2);
                 var best = SecurePrefs.GetInt("user_best_solo_score_follower");
                 Assert.True(best > 0);
                 Assert.True(UserData.Coins > 0 && UserData.Experience > 0);
@@ -164,7 +197,7 @@ namespace Follower.Tests
         }
 
         [Fact]
-        public void StayMatchRunsTheStayRules()
+        public void StayMatchRunsTheStayRulesToTheClassicResult()
         {
             using (var play = new Play())
             {
@@ -175,6 +208,13 @@ namespace Follower.Tests
                 var timer = Object.FindObjectOfType<StayFlowController>().gameTimer;
                 play.Run("wait 3");
                 Assert.True(Object.FindObjectOfType<StayFlowController>().gameTimer < timer);
+                Human().KillPlayer();   // out of the Stay match: it ends, into ResultClassic
+                WaitForEnd(play, "classic_play");
+                play.Run("screen");
+                Assert.Contains("Rank/Value: ", play.Log.ToString());
+                Assert.True(UserData.Coins > 0 && UserData.Coins == SecurePrefs.GetLong("tk_coin"));
+                play.Run("click ResultClassicController.Continue", "wait 4");
+                Assert.True(Loaded(Global.SceneMenu) && !Loaded(Global.SceneGame));
                 Assert.Empty(EngineLoop.Exceptions);
             }
         }

@@ -507,7 +507,7 @@ namespace Follower
             allChests = new List<GameObject>();
             for (int i = 0; i < 5; i++)
             {
-                if (chestSpawnPositions.Count > i)
+                if (chestSpawnPositions.Count > 0)
                 {
                     index = UnityEngine.Random.Range(0, chestSpawnPositions.Count);
                     GameObject chest = Instantiate(chestPrefab);

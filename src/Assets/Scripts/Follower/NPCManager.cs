@@ -48,7 +48,7 @@ namespace Follower
 
                 if (npc != null)
                 {
-                    if (npcTargets.Length < i)
+                    if (npcTargets.Length <= i)
                     {
                         int middle = followerSpawnerPosition.Count; 
                         int startRandomRange = Random.Range(0, middle / 10);
@@ -66,7 +66,7 @@ namespace Follower
                     }
                     else
                     {
-                        npc.TargetSpawnPosition = followerSpawnerPosition[npcTargets[npcTargets.Length - 1]].center;
+                        npc.TargetSpawnPosition = followerSpawnerPosition[npcTargets[i]].center;
                     }
                     npc.InitialStart();
                 }

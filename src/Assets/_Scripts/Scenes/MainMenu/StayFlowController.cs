@@ -781,8 +781,6 @@ namespace Follower
                 }
             }
 
-            UserData.AddExperience(experience);
-            UserData.AddCoins(coins);
             #endregion
             
             #region add progress classic
@@ -836,7 +834,7 @@ namespace Follower
             SecurePrefs.AddLong("tk_coin", coins);
             
             #region result screen
-            ShowResultScreen(isPlayerWin);
+            ShowResultScreen(isPlayerWin, experience, coins);
 
             #endregion
 
@@ -863,12 +861,12 @@ namespace Follower
         }
         
         #region Result Screen
-        void ShowResultScreen(bool isPlayerWin)
+        void ShowResultScreen(bool isPlayerWin, int experience, int coins)
         {
-            StartCoroutine(ShowResultScreenCoroutine(isPlayerWin));
+            StartCoroutine(ShowResultScreenCoroutine(isPlayerWin, experience, coins));
         }
         
-        IEnumerator ShowResultScreenCoroutine(bool isPlayerWin)
+        IEnumerator ShowResultScreenCoroutine(bool isPlayerWin, int experience, int coins)
         {
             SceneSingleton<MainController>.Instance.DimBackgroundMusic(false);
 
@@ -877,6 +875,9 @@ namespace Follower
             {
                 yield return null;    
             }
+            SceneSingleton<ResultClassicController>.Instance.InitializeUserInterface();
+            SceneSingleton<ResultClassicController>.Instance.InitializeUserInterface(experience, coins, allPlayersSortByScore, allInstantiatedObject, false, ResultClassicController.ResultType.FollowerCount);
+            SceneSingleton<ResultClassicController>.Instance.ShowUserInterface();
         }
         #endregion
     }
