@@ -211,25 +211,21 @@ namespace UnityEngine
                 if (rb != null && !rb.detectCollisions) continue;
                 shapes.Add(new Shape { collider = c, rigidbody = rb, center = c.WorldCenter(), reach = c.BoundingRadius(), trigger = c.isTrigger });
             }
-            // Sweep along x from each trigger: only shapes whose x ranges meet it are compared.
+            // Sweep along x: each shape is compared only with the shapes that start within its x range, and a pair
+            // counts when one of the two is a trigger.
             shapes.Sort((p, q) => (p.center.x - p.reach).CompareTo(q.center.x - q.reach));
-            var maxReach = 0f;
-            foreach (var shape in shapes) maxReach = Mathf.Max(maxReach, shape.reach);
             var now = new HashSet<long>();
             var entered = new List<KeyValuePair<Collider, Collider>>();
             for (var i = 0; i < shapes.Count; i++)
             {
                 var a = shapes[i];
-                if (!a.trigger) continue;
-                var minX = a.center.x - a.reach - 2f * maxReach;
                 var maxX = a.center.x + a.reach;
-                int lo = 0, hi = shapes.Count;
-                while (lo < hi) { var mid = (lo + hi) / 2; if (shapes[mid].center.x - shapes[mid].reach < minX) lo = mid + 1; else hi = mid; }
-                for (var j = lo; j < shapes.Count; j++)
+                for (var j = i + 1; j < shapes.Count; j++)
                 {
                     var b = shapes[j];
                     if (b.center.x - b.reach > maxX) break;
-                    if (j == i || ReferenceEquals(a.rigidbody, b.rigidbody)) continue;   // both without a body, or parts of one body
+                    if (!a.trigger && !b.trigger) continue;
+                    if (ReferenceEquals(a.rigidbody, b.rigidbody)) continue;   // both without a body, or parts of one body
                     var reach = a.reach + b.reach;
                     if ((a.center - b.center).sqrMagnitude > reach * reach) continue;
                     int idA = a.collider.GetInstanceID(), idB = b.collider.GetInstanceID();
