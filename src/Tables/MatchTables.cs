@@ -729,7 +729,7 @@ namespace Follower
                 ui.background = UI("Background", canvas).gameObject.AddComponent<Image>();
                 ui.topBar = UI("TopBar", canvas);
                 ui.playerExperience = Experience(ui.topBar);
-                ui.playerCoin = Coins(ui.topBar).GetComponent<RectTransform>();
+                ui.playerCoin = ScreenPanelCoin(ui.topBar.gameObject);
 
                 // type one: the player was eliminated (won or lost, rank and kills)
                 ResultClassicController.UserInterface.TypeOne one = new ResultClassicController.UserInterface.TypeOne();
@@ -825,7 +825,7 @@ namespace Follower
                 ui.background = UI("Background", canvas).gameObject.AddComponent<Image>();
                 ui.topBar = UI("TopBar", canvas);
                 ui.playerLevel = Experience(ui.topBar);
-                Coins(ui.topBar);
+                ScreenPanelCoin(ui.topBar.gameObject);
 
                 ui.textTimesUp = Label("TimesUp", canvas, "TIME'S UP!").rectTransform;
 
@@ -887,19 +887,6 @@ namespace Follower
                 {
                     panel.rankSprites[i] = new Sprite { name = "rank_" + i };
                 }
-                return panel;
-            }
-
-            // The coins of the result screens' top bar (a tap opens the shop).
-            private static PanelCoin Coins(Transform parent)
-            {
-                RectTransform rect = UI("PanelCoin", parent);
-                rect.gameObject.AddComponent<Image>();
-                PanelCoin panel = rect.gameObject.AddComponent<PanelCoin>();
-                Button button = rect.gameObject.AddComponent<Button>();
-                button.onClick.AddPersistentListener(panel, "OnClick");
-                panel.button = button;
-                panel.valueText = Label("Value", rect);
                 return panel;
             }
 
