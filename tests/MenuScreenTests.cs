@@ -255,21 +255,22 @@ public class MenuScreenTests
     }
 
     [Fact]
-    public void CosmeticsScreenBuysASkinWithCoinsOnly()
+    public void CosmeticsScreenBuysACoinCosmeticThatTheMenusPlayerWearsAndTooFewCoinsOpenTheShop()
     {
         using (var play = Menu())
         {
-            SecurePrefs.SetLong("coins", 150); // coins won in matches
+            SecurePrefs.SetLong("coins", 60); // coins won in matches
             play.Run("click MenuController.CosmeticSelector", "wait 2");
-            Assert.Equal(16, SkinsController.Instance.panelHead.childCount);
-            play.Run("press 300");
-            Assert.Equal(150, UserData.Coins);
-            play.Run("press 100");
-            Assert.Equal(50, UserData.Coins);
-            Assert.Equal(8, SecurePrefs.GetInt(Global.UserEquippedHead));
-            Assert.True(SecurePrefs.GetBool(Global.UserSkinHeadPrefix + 8));
-            play.Run("click SkinsController.Back", "wait 2");
+            for (var i = 0; i < 40 && Text("Canvas", "ItemName") != "COSMETIC 15"; i++) play.Run("click CosmeticsController.NextItem");
+            play.Run("click CosmeticsController.BuyItem");
+            Assert.Equal(10, UserData.Coins);
+            Assert.Equal("cosmetic_15", SecurePrefs.GetString(Global.UserEquippedCosmetic));
+            play.Run("click CosmeticsController.NextItem", "click CosmeticsController.BuyItem", "wait 1"); // cosmetic_20: 100 coins
+            Assert.True(Loaded(Global.SceneShop) && UserData.Coins == 10 && !Cosmetics.IsUnlocked("cosmetic_20"));
+            play.Run("click ShopController.Back", "wait 2", "click CosmeticsController.Back", "wait 2");
             Assert.False(Loaded("Cosmetics"));
+            var mesh = UI.playerMeshes[0].transform;
+            Assert.Contains(Enumerable.Range(0, mesh.childCount), i => mesh.GetChild(i).name.StartsWith("hair_15"));
         }
     }
 

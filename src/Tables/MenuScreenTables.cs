@@ -30,6 +30,7 @@ namespace Follower
             EngineLoop.Scenes[Global.SceneGacha] = BuildGacha;
             EngineLoop.Scenes[Global.SceneNewCosmeticPopup] = BuildNewCosmeticPopup;
             EngineLoop.Scenes[Global.SceneCosmetics] = BuildCosmetics;
+            EngineLoop.Scenes[Global.SceneSkins] = BuildSkins;
             EngineLoop.Scenes[Global.SceneEventReward] = BuildEventReward;
 
             EngineLoop.Prefabs[PrefabShopBundle] = BuildShopBundleItem;
@@ -79,14 +80,7 @@ namespace Follower
             MapSelectorController controller = new GameObject("MapSelectorController").AddComponent<MapSelectorController>();
             GameObject canvas = new GameObject("Canvas");
 
-            controller.overlay = Rect("Overlay", canvas).gameObject.AddComponent<CanvasGroup>();
-            controller.overlay.gameObject.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.8f);
-
-            controller.buttonBack = ScreenButton("Back", canvas, controller, "Back", "BACK");
-            controller.canvasGroupButtonBack = controller.buttonBack.gameObject.AddComponent<CanvasGroup>();
-
-            controller.panelCoins = ScreenPanelCoin(canvas);
-            controller.canvasGroupPanelCoins = controller.panelCoins.gameObject.AddComponent<CanvasGroup>();
+            ScreenFrame(canvas, controller);
 
             controller.buttonPreviousMap = ScreenButton("Previous", canvas, controller, "PreviousMap", "<");
             controller.canvasGroupPreviousMap = controller.buttonPreviousMap.gameObject.AddComponent<CanvasGroup>();
@@ -98,24 +92,7 @@ namespace Follower
             controller.iconNew.AddComponent<Image>();
             controller.textMapName = ScreenText("MapName", canvas, "");
 
-            controller.panelBubble = Rect("Bubble", canvas);
-            controller.canvasGroupBubble = controller.panelBubble.gameObject.AddComponent<CanvasGroup>();
-            controller.panelBubbleMission = Rect("Mission", controller.panelBubble.gameObject);
-            controller.textMission = ScreenText("Text", controller.panelBubbleMission.gameObject, "");
-            controller.textPercentage = ScreenText("Percentage", controller.panelBubbleMission.gameObject, "");
-            controller.sliderPercentage = Rect("Progress", controller.panelBubbleMission.gameObject).gameObject.AddComponent<Slider>();
-            controller.panelBubbleBuy = Rect("Buy", controller.panelBubble.gameObject);
-            controller.textPrice = ScreenText("Price", controller.panelBubbleBuy.gameObject, "");
-
-            controller.buttonBuy = ScreenButton("Buy", canvas, controller, "BuyMap", "BUY");
-            controller.canvasGroupButtonBuy = controller.buttonBuy.gameObject.AddComponent<CanvasGroup>();
-            controller.buttonSelect = ScreenButton("Select", canvas, controller, "EquipMap", "SELECT");
-            controller.canvasGroupButtonSelect = controller.buttonSelect.gameObject.AddComponent<CanvasGroup>();
-            // the equipped map's mark: not a button (EquipMap has nothing to do there)
-            controller.buttonEquip = Rect("Equipped", canvas);
-            controller.buttonEquip.gameObject.AddComponent<Image>();
-            ScreenText("Label", controller.buttonEquip.gameObject, "EQUIPPED");
-            controller.canvasGroupButtonEquip = controller.buttonEquip.gameObject.AddComponent<CanvasGroup>();
+            ScreenBubble(canvas, controller, "BuyMap", "EquipMap");
         }
 
         #endregion
@@ -451,10 +428,47 @@ namespace Follower
 
         #endregion
 
-        #region Cosmetics
+        #region Cosmetics and Skins
 
-        // What Menu.CosmeticSelector opens: the first commit's skin screen, head (hair) and body (clothes) lists.
+        // What Menu.CosmeticSelector opens: the cosmetics, faces and circles of Cosmetics.cs on a preview player.
         private static void BuildCosmetics()
+        {
+            CosmeticsController controller = new GameObject("CosmeticsController").AddComponent<CosmeticsController>();
+
+            GameObject preview = new GameObject("PlayerPreview");
+            controller.playerCircleRadius = ScreenCircle(preview);
+            PlayerMeshUpdater[] meshes;
+            PlayerFaceUpdater[] faces;
+            ScreenPlayers(preview, 1, out meshes, out faces);
+            controller.playerMesh = meshes[0];
+            controller.playerFace = faces[0];
+
+            GameObject canvas = new GameObject("Canvas");
+            ScreenFrame(canvas, controller);
+
+            // the kind switch: SelectKind 0, 1 or 2
+            controller.panelKinds = Rect("Kinds", canvas);
+            controller.canvasGroupPanelKinds = controller.panelKinds.gameObject.AddComponent<CanvasGroup>();
+            string[] kinds = { "Cosmetics", "Faces", "Circles" };
+            for (int i = 0; i < kinds.Length; i++)
+            {
+                ScreenButton(kinds[i], controller.panelKinds.gameObject, controller, "SelectKind", kinds[i].ToUpper(), i);
+            }
+
+            controller.buttonPreviousItem = ScreenButton("Previous", canvas, controller, "PreviousItem", "<");
+            controller.canvasGroupPreviousItem = controller.buttonPreviousItem.gameObject.AddComponent<CanvasGroup>();
+            controller.buttonNextItem = ScreenButton("Next", canvas, controller, "NextItem", ">");
+            controller.canvasGroupNextItem = controller.buttonNextItem.gameObject.AddComponent<CanvasGroup>();
+
+            controller.textItemName = ScreenText("ItemName", canvas, "");
+            controller.iconNew = Rect("New", controller.textItemName.gameObject).gameObject;
+            controller.iconNew.AddComponent<Image>();
+
+            ScreenBubble(canvas, controller, "BuyItem", "EquipItem");
+        }
+
+        // The first commit's older skin screen, head (hair) and body (clothes) lists; nothing in the game opens it.
+        private static void BuildSkins()
         {
             SkinsController controller = new GameObject("SkinsController").AddComponent<SkinsController>();
 
@@ -503,13 +517,8 @@ namespace Follower
             ScreenPlayers(players, 1, out controller.playerMeshes, out controller.playerFaces);
 
             GameObject canvas = new GameObject("Canvas");
-            controller.overlay = Rect("Overlay", canvas).gameObject.AddComponent<CanvasGroup>();
-            controller.overlay.gameObject.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.8f);
+            ScreenFrame(canvas, controller);
 
-            controller.buttonBack = ScreenButton("Back", canvas, controller, "Back", "BACK");
-            controller.canvasGroupButtonBack = controller.buttonBack.gameObject.AddComponent<CanvasGroup>();
-            controller.panelCoins = ScreenPanelCoin(canvas);
-            controller.canvasGroupPanelCoins = controller.panelCoins.gameObject.AddComponent<CanvasGroup>();
             controller.buttonPreviousEvent = ScreenButton("Previous", canvas, controller, "PreviousReward", "<");
             controller.canvasGroupPreviousEvent = controller.buttonPreviousEvent.gameObject.AddComponent<CanvasGroup>();
             controller.buttonNextEvent = ScreenButton("Next", canvas, controller, "NextReward", ">");
@@ -518,12 +527,7 @@ namespace Follower
             controller.icon = Rect("Icon", canvas).gameObject.AddComponent<RawImage>();
             controller.textEventTimer = ScreenText("EventTimer", canvas, "");
 
-            controller.panelBubble = Rect("Bubble", canvas);
-            controller.canvasGroupBubble = controller.panelBubble.gameObject.AddComponent<CanvasGroup>();
-            controller.panelBubbleMission = Rect("Mission", controller.panelBubble.gameObject);
-            controller.textMission = ScreenText("Text", controller.panelBubbleMission.gameObject, "");
-            controller.textPercentage = ScreenText("Percentage", controller.panelBubbleMission.gameObject, "");
-            controller.sliderPercentage = Rect("Progress", controller.panelBubbleMission.gameObject).gameObject.AddComponent<Slider>();
+            ScreenBubble(canvas, controller, null, null);
 
             controller.textComplete = ScreenText("Complete", canvas, "COMPLETE");
             controller.buttonCheckmark = Rect("Checkmark", canvas);
@@ -567,6 +571,54 @@ namespace Follower
             coin.valueText = ScreenText("Value", rect.gameObject, "");
             button.onClick.AddPersistentListener(coin, "OnClick");
             return rect;
+        }
+
+        // A browse screen's frame (MapSelector, Cosmetics, EventReward): the overlay, the Back button and the coin counter.
+        private static void ScreenFrame(GameObject canvas, MonoBehaviour controller)
+        {
+            CanvasGroup overlay = Rect("Overlay", canvas).gameObject.AddComponent<CanvasGroup>();
+            overlay.gameObject.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.8f);
+            Set(controller, "overlay", overlay);
+
+            RectTransform buttonBack = ScreenButton("Back", canvas, controller, "Back", "BACK");
+            Set(controller, "buttonBack", buttonBack);
+            Set(controller, "canvasGroupButtonBack", buttonBack.gameObject.AddComponent<CanvasGroup>());
+
+            RectTransform panelCoins = ScreenPanelCoin(canvas);
+            Set(controller, "panelCoins", panelCoins);
+            Set(controller, "canvasGroupPanelCoins", panelCoins.gameObject.AddComponent<CanvasGroup>());
+        }
+
+        // A browse screen's bubble with the mission's progress; with a buy method, also the price in the bubble and the
+        // Buy and Select buttons and the equipped mark (not a button: there is nothing to do there).
+        private static void ScreenBubble(GameObject canvas, MonoBehaviour controller, string buyMethod, string selectMethod)
+        {
+            RectTransform panelBubble = Rect("Bubble", canvas);
+            Set(controller, "panelBubble", panelBubble);
+            Set(controller, "canvasGroupBubble", panelBubble.gameObject.AddComponent<CanvasGroup>());
+            RectTransform panelBubbleMission = Rect("Mission", panelBubble.gameObject);
+            Set(controller, "panelBubbleMission", panelBubbleMission);
+            Set(controller, "textMission", ScreenText("Text", panelBubbleMission.gameObject, ""));
+            Set(controller, "textPercentage", ScreenText("Percentage", panelBubbleMission.gameObject, ""));
+            Set(controller, "sliderPercentage", Rect("Progress", panelBubbleMission.gameObject).gameObject.AddComponent<Slider>());
+            if (buyMethod == null)
+                return;
+
+            RectTransform panelBubbleBuy = Rect("Buy", panelBubble.gameObject);
+            Set(controller, "panelBubbleBuy", panelBubbleBuy);
+            Set(controller, "textPrice", ScreenText("Price", panelBubbleBuy.gameObject, ""));
+
+            RectTransform buttonBuy = ScreenButton("Buy", canvas, controller, buyMethod, "BUY");
+            Set(controller, "buttonBuy", buttonBuy);
+            Set(controller, "canvasGroupButtonBuy", buttonBuy.gameObject.AddComponent<CanvasGroup>());
+            RectTransform buttonSelect = ScreenButton("Select", canvas, controller, selectMethod, "SELECT");
+            Set(controller, "buttonSelect", buttonSelect);
+            Set(controller, "canvasGroupButtonSelect", buttonSelect.gameObject.AddComponent<CanvasGroup>());
+            RectTransform buttonEquip = Rect("Equipped", canvas);
+            buttonEquip.gameObject.AddComponent<Image>();
+            ScreenText("Label", buttonEquip.gameObject, "EQUIPPED");
+            Set(controller, "buttonEquip", buttonEquip);
+            Set(controller, "canvasGroupButtonEquip", buttonEquip.gameObject.AddComponent<CanvasGroup>());
         }
 
         // The players of a preview, each on its idle animation, whose meshes and faces the controller dresses.
