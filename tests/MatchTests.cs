@@ -122,20 +122,21 @@ namespace Follower.Tests
         {
             using (var play = new Play())
             {
-                var order = new List<string>();
                 Play(play, 0, 12);
-                SceneManager.sceneLoaded += (scene, mode) => order.Add(scene.name);
+                // ResultClassic loads hidden as the match starts; the Chest screen runs before it shows
+                var resultShown = new List<bool>();
+                System.Func<bool> shown = () => ResultClassicController.Instance.userInterface.background.gameObject.activeSelf;
+                SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Chest") resultShown.Add(shown()); };
+                SceneManager.sceneUnloaded += scene => { if (scene.name == "Chest") resultShown.Add(shown()); };
                 Assert.Equal(5, Object.FindObjectsOfType<ChestComponent>().Length);   // one on each of the map's five places
                 var chest = Object.FindObjectsOfType<ChestComponent>().First();
                 Human().transform.position = chest.transform.position;
                 play.Run("wait 1");
                 Assert.Contains("GIFT BOX FOUND!", play.Log.ToString());
                 Assert.Empty(Object.FindObjectsOfType<ChestComponent>());
-                var unloaded = new List<string>();
-                SceneManager.sceneUnloaded += scene => unloaded.Add(scene.name + "@" + SecurePrefs.GetInt("classic_play"));
                 WaitForEnd(play, "classic_play");
-                // the Chest screen comes after the match's end and goes before the result shows
-                Assert.Contains("Chest", order);
+                Assert.Equal(new[] { false, false }, resultShown);
+                Assert.True(shown());
             }
         }
 

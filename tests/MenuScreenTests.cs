@@ -66,7 +66,7 @@ public class MenuScreenTests
             play.Run("click MapSelectorController.PreviousMap", "click MapSelectorController.EquipMap");
             Assert.Equal("Level1", SecurePrefs.GetString("user_map_scene_name"));
             play.Run("click MapSelectorController.NextMap", "click MapSelectorController.EquipMap", "click MapSelectorController.Back", "wait 2");
-            // the next match's GameController loads user_map_scene_name (the match scenes are not in the table yet)
+            // the next match's GameController loads user_map_scene_name (MenuTests: Play loads the equipped map)
             Assert.Equal("Level2", SecurePrefs.GetString("user_map_scene_name"));
             Assert.True(MenuController.Instance.maps[1].activeSelf && !MenuController.Instance.maps[0].activeSelf);
             Assert.False(Loaded("MapSelector"));
@@ -302,7 +302,7 @@ public class MenuScreenTests
             Assert.False(Thumbnail.shown);
             play.Run("click SettingsController.Back", "wait 2");
             Assert.True(Thumbnail.shown);
-            // what a match's end calls on the 10th win (GameController.EndGame; no match scene in the table yet)
+            // what a match's end calls on the 10th win (GameController.EndGame), called here: ten won matches would take minutes
             AppController.Instance.ShowRateUs(null);
             play.Run("press Rate");
             Assert.True(SecurePrefs.GetBool(Global.RatePrefsKey));

@@ -27,7 +27,7 @@ namespace Follower.Tests
                 Assert.Equal("CLASSIC MODE - BEST : 0", Text("HighScore"));
                 Assert.Equal("0", PanelCoin.Instance.valueText.text);
                 Assert.Equal("1", PanelExperience.Instance.levelValue.text);
-                Assert.Equal(AppController.Instance.GetRankName(UserData.Level), PanelExperience.Instance.textRankName.text);
+                Assert.Equal("Rookie", PanelExperience.Instance.textRankName.text);
                 Assert.Equal(1, SecurePrefs.GetInt("session_id"));
                 Assert.Empty(EngineLoop.Exceptions);
             }
@@ -58,7 +58,7 @@ namespace Follower.Tests
                 Assert.InRange(bar.value, 0.05f, 0.95f);
                 play.Run("wait 5");
                 Assert.False(SceneManager.GetSceneByName(Global.SceneMenu).isLoaded);
-                Assert.True(SceneManager.GetSceneByName(Global.SceneGame).isLoaded || play.Log.ToString().Contains("Scene 'Game'"));
+                Assert.True(SceneManager.GetSceneByName(Global.SceneGame).isLoaded && SceneManager.GetSceneByName("Level1").isLoaded);   // the equipped map
             }
         }
     }

@@ -14,8 +14,7 @@ namespace Follower.Tests
         {
             using (var play = new Play())
             {
-                // Firebase's dependency check calls back on a worker thread, in real time, as in Unity.
-                System.Threading.SpinWait.SpinUntil(() => Five.Module.Launcher.FirebaseLauncher.IsInitialized, 5000);
+                play.AwaitFirebase();
                 play.Run("wait 0.5");
                 Assert.Equal(6f, EzLauncher.TotalProgress);
                 Assert.Equal(EzLauncher.TotalProgress, EzLauncher.CurrentProgress);

@@ -390,22 +390,22 @@ namespace Follower
                 flow.reviveByCoinsAmount = 20;
                 Transform canvas = Canvas(root);
                 Hud(flow, canvas);
-                flow.textKillCount = Label("KillCount", canvas, "ELIMINATIONS : 0");
+                flow.textKillCount = ScreenText("KillCount", canvas.gameObject, "ELIMINATIONS : 0");
                 Ranks(flow, canvas);
                 Navigation(flow, canvas);
                 KillAnnouncement(flow, canvas, "HideKillAnnouncement");
 
                 // Revive: the circle counts the seconds down; by an ad, by coins or no thanks.
-                RectTransform revive = UI("Revive", canvas);
+                RectTransform revive = Rect("Revive", canvas.gameObject);
                 flow.panelRevive = revive;
                 flow.canvasGroupPanelRevive = revive.gameObject.AddComponent<CanvasGroup>();
-                Label("Title", revive, "REVIVE?");
-                flow.iconReviveCircle = UI("Countdown", revive).gameObject.AddComponent<Image>();
+                ScreenText("Title", revive.gameObject, "REVIVE?");
+                flow.iconReviveCircle = Rect("Countdown", revive.gameObject).gameObject.AddComponent<Image>();
                 flow.panelReviveWatchAds = Button("ReviveByAd", revive.gameObject, flow, "OnReviveByAdsClicked");
-                Label("Label", flow.panelReviveWatchAds, "FREE REVIVE");
+                ScreenText("Label", flow.panelReviveWatchAds.gameObject, "FREE REVIVE");
                 flow.panelReviveCoins = Button("ReviveByCoins", revive.gameObject, flow, "OnReviveByCoinClicked");
-                flow.textReviveCoinsAmount = Label("Amount", flow.panelReviveCoins);
-                Label("Label", Button("NoThanks", revive.gameObject, flow, "OnReviveNoThanksClicked"), "NO THANKS");
+                flow.textReviveCoinsAmount = ScreenText("Amount", flow.panelReviveCoins.gameObject, "");
+                ScreenButton("NoThanks", revive.gameObject, flow, "OnReviveNoThanksClicked", "NO THANKS");
                 return root;
             }
 
@@ -418,10 +418,10 @@ namespace Follower
                 flow.showTimeDuration = 1f;
                 Transform canvas = Canvas(root);
                 Hud(flow, canvas);
-                RectTransform progress = UI("Progress", canvas);
-                flow.textProgress = Label("Value", progress);
-                flow.textBestProgress = Label("Best", progress);
-                flow.slider = UI("Bar", progress).gameObject.AddComponent<Slider>();
+                RectTransform progress = Rect("Progress", canvas.gameObject);
+                flow.textProgress = ScreenText("Value", progress.gameObject, "");
+                flow.textBestProgress = ScreenText("Best", progress.gameObject, "");
+                flow.slider = Rect("Bar", progress.gameObject).gameObject.AddComponent<Slider>();
                 return root;
             }
 
@@ -436,7 +436,7 @@ namespace Follower
                 flow.showTimeDuration = 1f;
                 Transform canvas = Canvas(root);
                 Hud(flow, canvas);
-                flow.textKillCount = Label("KillCount", canvas, "ELIMINATIONS : 0");
+                flow.textKillCount = ScreenText("KillCount", canvas.gameObject, "ELIMINATIONS : 0");
                 Ranks(flow, canvas);
                 Navigation(flow, canvas);
                 KillAnnouncement(flow, canvas, "HideKillAnnouncement");
@@ -446,37 +446,37 @@ namespace Follower
             // What the three flows share: warm-up count, last-seconds timer, tutorial, match timer, size up/down icons.
             private static void Hud(GameFlowController flow, Transform canvas)
             {
-                RectTransform warmUp = UI("WarmUp", canvas);
+                RectTransform warmUp = Rect("WarmUp", canvas.gameObject);
                 Set(flow, "panelWarmUp", warmUp);
                 Set(flow, "canvasGroupWarmUp", warmUp.gameObject.AddComponent<CanvasGroup>());
-                Set(flow, "textWarmUpTimer", Label("Value", warmUp));
+                Set(flow, "textWarmUpTimer", ScreenText("Value", warmUp.gameObject, ""));
 
-                RectTransform endTimer = UI("EndTimer", canvas);
+                RectTransform endTimer = Rect("EndTimer", canvas.gameObject);
                 Set(flow, "panelEndTimer", endTimer);
                 Set(flow, "canvasGroupEnd", endTimer.gameObject.AddComponent<CanvasGroup>());
-                Set(flow, "textEndTimer", Label("Value", endTimer));
+                Set(flow, "textEndTimer", ScreenText("Value", endTimer.gameObject, ""));
                 Set(flow, "showTimeLeftAt", new[] { 60f, 30f, 10f });
 
-                RectTransform tutorial = UI("Tutorial", canvas);
+                RectTransform tutorial = Rect("Tutorial", canvas.gameObject);
                 Set(flow, "panelTutorial", tutorial);
                 Set(flow, "canvasGroupTutorial", tutorial.gameObject.AddComponent<CanvasGroup>());
-                Label("Text", tutorial, "HOLD AND DRAG TO MOVE");
-                RectTransform arrow = UI("Arrow", tutorial);
+                ScreenText("Text", tutorial.gameObject, "HOLD AND DRAG TO MOVE");
+                RectTransform arrow = Rect("Arrow", tutorial.gameObject);
                 Set(flow, "iconArrow", arrow);
                 Set(flow, "canvasGroupArrow", arrow.gameObject.AddComponent<CanvasGroup>());
                 arrow.gameObject.AddComponent<Image>();
-                RectTransform hand = UI("Hand", tutorial);
+                RectTransform hand = Rect("Hand", tutorial.gameObject);
                 Set(flow, "iconHand", hand);
                 Set(flow, "canvasGroupHand", hand.gameObject.AddComponent<CanvasGroup>());
                 hand.gameObject.AddComponent<Image>();
 
-                Set(flow, "textGameTimer", Label("Timer", canvas));
+                Set(flow, "textGameTimer", ScreenText("Timer", canvas.gameObject, ""));
 
-                RectTransform sizeUp = UI("SizeUp", canvas);
+                RectTransform sizeUp = Rect("SizeUp", canvas.gameObject);
                 sizeUp.gameObject.AddComponent<Image>();
                 Set(flow, "iconSizeUp", sizeUp);
                 Set(flow, "canvasGroupSizeUp", sizeUp.gameObject.AddComponent<CanvasGroup>());
-                RectTransform sizeDown = UI("SizeDown", canvas);
+                RectTransform sizeDown = Rect("SizeDown", canvas.gameObject);
                 sizeDown.gameObject.AddComponent<Image>();
                 Set(flow, "iconSizeDown", sizeDown);
                 Set(flow, "canvasGroupSizeDown", sizeDown.gameObject.AddComponent<CanvasGroup>());
@@ -485,7 +485,7 @@ namespace Follower
             // The top five and the player's own row when not in them.
             private static void Ranks(GameFlowController flow, Transform canvas)
             {
-                RectTransform panel = UI("Ranks", canvas);
+                RectTransform panel = Rect("Ranks", canvas.gameObject);
                 RankUI[] top = new RankUI[5];
                 for (int i = 0; i < top.Length; i++)
                 {
@@ -497,13 +497,13 @@ namespace Follower
 
             private static RankUI Rank(string name, Transform parent, int row)
             {
-                RectTransform rect = UI(name, parent);
+                RectTransform rect = Rect(name, parent.gameObject);
                 rect.sizeDelta = new Vector2(300f, 40f);
                 rect.anchoredPosition = new Vector2(-150f, -40f * row);
                 RankUI rank = rect.gameObject.AddComponent<RankUI>();
                 rank.rect = rect;
                 rank.background = rect.gameObject.AddComponent<Image>();
-                rank.textValue = Label("Text", rect);
+                rank.textValue = ScreenText("Text", rect.gameObject, "");
                 rank.defaultColor = new Color(0f, 0f, 0f, 0.5f);
                 rank.playerColor = new Color(0.2f, 0.4f, 1f, 0.8f);
                 return rank;
@@ -513,22 +513,22 @@ namespace Follower
             private static void Navigation(GameFlowController flow, Transform canvas)
             {
                 Set(flow, "navigationPrefab", Resources.Load<GameObject>(PrefabNavigation));
-                Set(flow, "panelPlayerNavigation", UI("Navigation", canvas));
+                Set(flow, "panelPlayerNavigation", Rect("Navigation", canvas.gameObject));
             }
 
             private static void KillAnnouncement(GameFlowController flow, Transform canvas, string hideMethod)
             {
                 RectTransform panel = Button("KillAnnouncement", canvas.gameObject, flow, hideMethod);
                 Set(flow, "killAnnouncementPanel", panel.gameObject);
-                Image background = UI("Background", panel).gameObject.AddComponent<Image>();
+                Image background = Rect("Background", panel.gameObject).gameObject.AddComponent<Image>();
                 background.gameObject.SetActive(false);
                 Set(flow, "killAnnouncementBackground", background);
-                TextMeshProUGUI title = Label("Title", panel);
-                TextMeshProUGUI titleShadow = Label("TitleShadow", panel);
+                TextMeshProUGUI title = ScreenText("Title", panel.gameObject, "");
+                TextMeshProUGUI titleShadow = ScreenText("TitleShadow", panel.gameObject, "");
                 title.gameObject.SetActive(false);
                 titleShadow.gameObject.SetActive(false);
                 Set(flow, "killAnnouncementTextTitles", new[] { titleShadow, title });
-                TextMeshProUGUI value = Label("Value", panel);
+                TextMeshProUGUI value = ScreenText("Value", panel.gameObject, "");
                 value.gameObject.SetActive(false);
                 Set(flow, "killAnnouncementTextValue", value);
                 Set(flow, "killAnnouncements", (string[])KillAnnouncements.Clone());
@@ -538,9 +538,9 @@ namespace Follower
             {
                 RectTransform root = new GameObject("Navigation").AddComponent<RectTransform>();
                 NavigationUI navigation = root.gameObject.AddComponent<NavigationUI>();
-                Set(navigation, "iconArrow", UI("Arrow", root).gameObject.AddComponent<Image>());
-                Set(navigation, "iconSkull", UI("Skull", root).gameObject.AddComponent<Image>());
-                Set(navigation, "textName", Label("Name", root));
+                Set(navigation, "iconArrow", Rect("Arrow", root.gameObject).gameObject.AddComponent<Image>());
+                Set(navigation, "iconSkull", Rect("Skull", root.gameObject).gameObject.AddComponent<Image>());
+                Set(navigation, "textName", ScreenText("Name", root.gameObject, ""));
                 return root.gameObject;
             }
 
@@ -708,11 +708,11 @@ namespace Follower
                 chest.coinReward = 50;
                 chest.showDuration = 1.5f;
                 Transform canvas = Canvas(chest.gameObject);
-                RectTransform panel = UI("ChestPanel", canvas);
+                RectTransform panel = Rect("ChestPanel", canvas.gameObject);
                 chest.canvasGroup = panel.gameObject.AddComponent<CanvasGroup>();
-                chest.giftBox = UI("GiftBox", panel);
+                chest.giftBox = Rect("GiftBox", panel.gameObject);
                 chest.giftBox.gameObject.AddComponent<Image>();
-                chest.textReward = Label("Reward", panel);
+                chest.textReward = ScreenText("Reward", panel.gameObject, "");
             }
 
             // ================================================================================================
@@ -726,20 +726,20 @@ namespace Follower
                 ResultClassicController.UserInterface ui = new ResultClassicController.UserInterface();
                 result.userInterface = ui;
 
-                ui.background = UI("Background", canvas).gameObject.AddComponent<Image>();
-                ui.topBar = UI("TopBar", canvas);
+                ui.background = Rect("Background", canvas.gameObject).gameObject.AddComponent<Image>();
+                ui.topBar = Rect("TopBar", canvas.gameObject);
                 ui.playerExperience = Experience(ui.topBar);
                 ui.playerCoin = ScreenPanelCoin(ui.topBar.gameObject);
 
                 // type one: the player was eliminated (won or lost, rank and kills)
                 ResultClassicController.UserInterface.TypeOne one = new ResultClassicController.UserInterface.TypeOne();
                 ui.typeOne = one;
-                one.itself = UI("TypeOne", canvas);
-                one.status = UI("Status", one.itself);
-                one.statusWin = Label("Win", one.status, "WINNER!").gameObject;
-                one.particleWin = UI("ParticleWin", one.status).gameObject;
-                one.statusLose = Label("Lose", one.status, "ELIMINATED").gameObject;
-                one.statusLoseBy = Label("LoseBy", one.statusLose.transform);
+                one.itself = Rect("TypeOne", canvas.gameObject);
+                one.status = Rect("Status", one.itself.gameObject);
+                one.statusWin = ScreenText("Win", one.status.gameObject, "WINNER!").gameObject;
+                one.particleWin = Rect("ParticleWin", one.status.gameObject).gameObject;
+                one.statusLose = ScreenText("Lose", one.status.gameObject, "ELIMINATED").gameObject;
+                one.statusLoseBy = ScreenText("LoseBy", one.statusLose, "");
                 one.itemRank = Item("Rank", one.itself);
                 one.itemKill = Item("Kills", one.itself);
                 one.rewardCoins = Reward("RewardCoins", one.itself);
@@ -748,53 +748,48 @@ namespace Follower
                 // type two: the match ran out (the ranking of everyone)
                 ResultClassicController.UserInterface.TypeTwo two = new ResultClassicController.UserInterface.TypeTwo();
                 ui.typeTwo = two;
-                two.itself = UI("TypeTwo", canvas);
-                two.textRank = Label("Value", UI("Rank", two.itself));
-                two.particleWin = UI("ParticleWin", two.itself).gameObject;
-                RectTransform ranking = UI("Ranking", two.itself);
+                two.itself = Rect("TypeTwo", canvas.gameObject);
+                two.textRank = ScreenText("Value", Rect("Rank", two.itself.gameObject).gameObject, "");
+                two.particleWin = Rect("ParticleWin", two.itself.gameObject).gameObject;
+                RectTransform ranking = Rect("Ranking", two.itself.gameObject);
                 RankResultUIController rows = ranking.gameObject.AddComponent<RankResultUIController>();
                 rows.itself = ranking;
-                rows.container = UI("Container", ranking);
+                rows.container = Rect("Container", ranking.gameObject);
                 rows.rankResultUIPrefab = Resources.Load<GameObject>(PrefabRankResult);
                 two.rankResultUIController = rows;
                 ResultClassicController.UserInterface.Item kills = new ResultClassicController.UserInterface.Item();
-                kills.itself = UI("Kills", two.itself);
-                kills.numberValue = Label("Value", kills.itself);
+                kills.itself = Rect("Kills", two.itself.gameObject);
+                kills.numberValue = ScreenText("Value", kills.itself.gameObject, "");
                 two.killCount = kills;
                 two.rewardExperience = Reward("RewardExperience", two.itself);
                 two.rewardCoins = Reward("RewardCoins", two.itself);
 
                 // the bottom bar
-                ui.buttonFreeSpin = Labelled("FreeSpin", canvas, result, "FreeSpin", "FREE SPIN");
-                ui.buttonFreeSpin.gameObject.AddComponent<SpinButtonUI>().wheel = UI("Wheel", ui.buttonFreeSpin);
-                ui.buttonDoubleReward = Labelled("DoubleReward", canvas, result, "DoubleReward", "DOUBLE REWARD");
-                ui.buttonFreeSkin = Labelled("FreeSkin", canvas, result, "FreeSkin", "FREE SKIN");
-                ui.buttonContinue = Labelled("Continue", canvas, result, "Continue", "CONTINUE");
-                ui.buttonPlayAgain = Labelled("PlayAgain", canvas, result, "PlayAgain", "PLAY AGAIN");
+                ResultButtons(ui, canvas, result);
 
                 // the first-time tutorial pointing at the free spin (or the double reward)
-                GameObject tutorial = UI("Tutorial", canvas).gameObject;
+                GameObject tutorial = Rect("Tutorial", canvas.gameObject).gameObject;
                 ui.tutorial = tutorial;
-                ui.overlayTutorial = UI("Overlay", tutorial.transform).gameObject.AddComponent<CanvasGroup>();
-                ui.buttonFreeSpinTutorial = Labelled("FreeSpinTutorial", tutorial.transform, result, "TutorialFreeSpin", "FREE SPIN");
-                ui.buttonDoubleRewardTutorial = Labelled("DoubleRewardTutorial", tutorial.transform, result, "TutorialDoubleReward", "DOUBLE REWARD");
-                ui.iconHand = UI("Hand", tutorial.transform);
+                ui.overlayTutorial = Rect("Overlay", tutorial).gameObject.AddComponent<CanvasGroup>();
+                ui.buttonFreeSpinTutorial = ScreenButton("FreeSpinTutorial", tutorial, result, "TutorialFreeSpin", "FREE SPIN");
+                ui.buttonDoubleRewardTutorial = ScreenButton("DoubleRewardTutorial", tutorial, result, "TutorialDoubleReward", "DOUBLE REWARD");
+                ui.iconHand = Rect("Hand", tutorial);
                 ui.iconHand.gameObject.AddComponent<Image>();
             }
 
             private static ResultClassicController.UserInterface.Item Item(string name, Transform parent)
             {
                 ResultClassicController.UserInterface.Item item = new ResultClassicController.UserInterface.Item();
-                item.itself = UI(name, parent);
-                item.numberValue = Label("Value", item.itself);
+                item.itself = Rect(name, parent.gameObject);
+                item.numberValue = ScreenText("Value", item.itself.gameObject, "");
                 return item;
             }
 
             private static ResultClassicController.UserInterface.Reward Reward(string name, Transform parent)
             {
                 ResultClassicController.UserInterface.Reward reward = new ResultClassicController.UserInterface.Reward();
-                reward.itself = UI(name, parent);
-                reward.textAmount = Label("Amount", reward.itself);
+                reward.itself = Rect(name, parent.gameObject);
+                reward.textAmount = ScreenText("Amount", reward.itself.gameObject, "");
                 return reward;
             }
 
@@ -804,12 +799,12 @@ namespace Follower
                 RankResultUI row = root.gameObject.AddComponent<RankResultUI>();
                 row.itself = root;
                 row.background = root.gameObject.AddComponent<Image>();
-                row.numberValue = Label("Number", root);
-                row.nameValue = Label("Name", root);
-                row.scoreValue = Label("Score", root);
-                row.statusWin = UI("Win", root);
+                row.numberValue = ScreenText("Number", root.gameObject, "");
+                row.nameValue = ScreenText("Name", root.gameObject, "");
+                row.scoreValue = ScreenText("Score", root.gameObject, "");
+                row.statusWin = Rect("Win", root.gameObject);
                 row.statusWin.gameObject.AddComponent<Image>();
-                row.statusDead = UI("Dead", root);
+                row.statusDead = Rect("Dead", root.gameObject);
                 row.statusDead.gameObject.AddComponent<Image>();
                 row.originalScaleGameObject = Vector3.one;
                 return root.gameObject;
@@ -822,66 +817,73 @@ namespace Follower
                 ResultSoloController.UserInterface ui = new ResultSoloController.UserInterface();
                 result.userInterface = ui;
 
-                ui.background = UI("Background", canvas).gameObject.AddComponent<Image>();
-                ui.topBar = UI("TopBar", canvas);
+                ui.background = Rect("Background", canvas.gameObject).gameObject.AddComponent<Image>();
+                ui.topBar = Rect("TopBar", canvas.gameObject);
                 ui.playerLevel = Experience(ui.topBar);
                 ScreenPanelCoin(ui.topBar.gameObject);
 
-                ui.textTimesUp = Label("TimesUp", canvas, "TIME'S UP!").rectTransform;
+                ui.textTimesUp = ScreenText("TimesUp", canvas.gameObject, "TIME'S UP!").rectTransform;
 
                 // the followers gathered, on a bar marked at the solo_reward thresholds
                 ResultSoloController.UserInterface.Progress progress = new ResultSoloController.UserInterface.Progress();
                 ui.progress = progress;
-                progress.itself = UI("Progress", canvas);
-                progress.textValue = Label("Value", progress.itself);
+                progress.itself = Rect("Progress", canvas.gameObject);
+                progress.textValue = ScreenText("Value", progress.itself.gameObject, "");
                 ResultSoloController.UserInterface.Progress.Bar bar = new ResultSoloController.UserInterface.Progress.Bar();
                 progress.bar = bar;
-                bar.itself = UI("Bar", progress.itself);
+                bar.itself = Rect("Bar", progress.itself.gameObject);
                 bar.itself.sizeDelta = new Vector2(600f, 40f);
                 bar.slider = bar.itself.gameObject.AddComponent<Slider>();
                 ResultSoloController.UserInterface.Progress.Bar.PointOfInterest marks = new ResultSoloController.UserInterface.Progress.Bar.PointOfInterest();
                 bar.pointOfInterest = marks;
-                marks.itself = UI("Marks", bar.itself);
+                marks.itself = Rect("Marks", bar.itself.gameObject);
                 marks.points = new ResultSoloController.UserInterface.Progress.Bar.PointOfInterest.Point[3];
                 for (int i = 0; i < marks.points.Length; i++)
                 {
                     ResultSoloController.UserInterface.Progress.Bar.PointOfInterest.Point point = new ResultSoloController.UserInterface.Progress.Bar.PointOfInterest.Point();
-                    point.itself = UI("Mark" + (i + 1), marks.itself);
-                    point.textValue = Label("Value", point.itself);
+                    point.itself = Rect("Mark" + (i + 1), marks.itself.gameObject);
+                    point.textValue = ScreenText("Value", point.itself.gameObject, "");
                     marks.points[i] = point;
                 }
 
                 ui.rewardCoins = SoloReward("RewardCoins", canvas);
                 ui.rewardExperience = SoloReward("RewardExperience", canvas);
 
-                ui.buttonFreeSpin = Labelled("FreeSpin", canvas, result, "FreeSpin", "FREE SPIN");
-                ui.buttonFreeSpin.gameObject.AddComponent<SpinButtonUI>().wheel = UI("Wheel", ui.buttonFreeSpin);
-                ui.buttonDoubleReward = Labelled("DoubleReward", canvas, result, "DoubleReward", "DOUBLE REWARD");
-                ui.buttonFreeSkin = Labelled("FreeSkin", canvas, result, "FreeSkin", "FREE SKIN");
-                ui.buttonContinue = Labelled("Continue", canvas, result, "Continue", "CONTINUE");
-                ui.buttonPlayAgain = Labelled("PlayAgain", canvas, result, "PlayAgain", "PLAY AGAIN");
+                ResultButtons(ui, canvas, result);
+            }
+
+            // The bottom bar of both result screens (their UserInterface classes name these fields alike).
+            private static void ResultButtons(object ui, Transform canvas, MonoBehaviour result)
+            {
+                RectTransform buttonFreeSpin = ScreenButton("FreeSpin", canvas.gameObject, result, "FreeSpin", "FREE SPIN");
+                buttonFreeSpin.gameObject.AddComponent<SpinButtonUI>().wheel = Rect("Wheel", buttonFreeSpin.gameObject);
+                Set(ui, "buttonFreeSpin", buttonFreeSpin);
+                Set(ui, "buttonDoubleReward", ScreenButton("DoubleReward", canvas.gameObject, result, "DoubleReward", "DOUBLE REWARD"));
+                Set(ui, "buttonFreeSkin", ScreenButton("FreeSkin", canvas.gameObject, result, "FreeSkin", "FREE SKIN"));
+                Set(ui, "buttonContinue", ScreenButton("Continue", canvas.gameObject, result, "Continue", "CONTINUE"));
+                Set(ui, "buttonPlayAgain", ScreenButton("PlayAgain", canvas.gameObject, result, "PlayAgain", "PLAY AGAIN"));
             }
 
             private static ResultSoloController.UserInterface.Reward SoloReward(string name, Transform parent)
             {
                 ResultSoloController.UserInterface.Reward reward = new ResultSoloController.UserInterface.Reward();
-                reward.itself = UI(name, parent);
-                reward.textAmount = Label("Amount", reward.itself);
+                reward.itself = Rect(name, parent.gameObject);
+                reward.textAmount = ScreenText("Amount", reward.itself.gameObject, "");
                 return reward;
             }
 
             // The level, XP bar and rank of the result screens' top bar.
             private static PanelExperience Experience(Transform parent)
             {
-                RectTransform rect = UI("PanelExperience", parent);
+                RectTransform rect = Rect("PanelExperience", parent.gameObject);
                 PanelExperience panel = rect.gameObject.AddComponent<PanelExperience>();
                 panel.transform = rect;
-                panel.levelValue = Label("Level", rect);
-                panel.textExperience = Label("Experience", rect);
-                panel.textRankName = Label("RankName", rect);
-                panel.textRankNameShadow = Label("RankNameShadow", rect);
-                panel.rank = UI("Rank", rect).gameObject.AddComponent<Image>();
-                panel.sliderProgress = UI("Progress", rect).gameObject.AddComponent<Slider>();
+                panel.levelValue = ScreenText("Level", rect.gameObject, "");
+                panel.textExperience = ScreenText("Experience", rect.gameObject, "");
+                panel.textRankName = ScreenText("RankName", rect.gameObject, "");
+                panel.textRankNameShadow = ScreenText("RankNameShadow", rect.gameObject, "");
+                panel.rank = Rect("Rank", rect.gameObject).gameObject.AddComponent<Image>();
+                panel.sliderProgress = Rect("Progress", rect.gameObject).gameObject.AddComponent<Slider>();
                 panel.rankSprites = new Sprite[UserData.maxLevel + 1];
                 for (int i = 0; i < panel.rankSprites.Length; i++)
                 {
@@ -907,22 +909,6 @@ namespace Follower
                 canvas.SetParent(owner.transform, false);
                 canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
                 return canvas;
-            }
-
-            private static RectTransform UI(string name, Transform parent)
-            {
-                return Rect(name, parent.gameObject);
-            }
-
-            // A button bound to a public method of the screen's controller, with its caption.
-            private static RectTransform Labelled(string name, Transform parent, Object target, string method, string caption)
-            {
-                return ScreenButton(name, parent.gameObject, target, method, caption);
-            }
-
-            private static TextMeshProUGUI Label(string name, Transform parent, string text = "")
-            {
-                return ScreenText(name, parent.gameObject, text);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace Follower {
         private void QueueReward(Mission mission) {
             if (!Cosmetics.IsCosmeticExist(mission.id)) return;
 
-            SecurePrefs.SetBool(Global.UserOwnedCosmetic + mission.id, true);
+            AppController.UnlockItem(mission.id);
             MenuController.AddToNewCosmeticQueue(mission.id);
         }
 

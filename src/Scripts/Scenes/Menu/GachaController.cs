@@ -74,8 +74,7 @@ namespace Follower
                 if (lockedCosmetics.Count > 0)
                 {
                     string id = lockedCosmetics[Random.Range(0, lockedCosmetics.Count)].id;
-                    Five.SecurePrefs.SetBool(Global.UserOwnedCosmetic + id, true);
-                    Five.SecurePrefs.SetBool(Global.UserOwnedNewAndNotEquipped + id, true);
+                    AppController.UnlockItem(id);
 
                     if (MenuController.Instance != null)
                         MenuController.Instance.ShowNewCosmetic(id);
