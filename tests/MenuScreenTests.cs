@@ -275,6 +275,31 @@ public class MenuScreenTests
     }
 
     [Fact]
+    public void CosmeticsScreenUnlocksAnAdItemByAnAdShowsMissionItemsLockedAndHidesLockedIapItems()
+    {
+        using (var play = Menu())
+        {
+            play.Run("click MenuController.CosmeticSelector", "wait 2");
+            var listed = new System.Collections.Generic.List<string>();
+            for (var i = 0; i < 60 && !listed.Contains(Text("Canvas", "ItemName")); i++)
+            {
+                listed.Add(Text("Canvas", "ItemName"));
+                play.Run("click CosmeticsController.NextItem");
+            }
+            Assert.True(listed.Contains("COSMETIC 11") && listed.Contains("COSMETIC 44")); // a Mission item, an Ad item
+            Assert.DoesNotContain("COSMETIC 26", listed); // an IAP item of the shop's bundles
+            while (Text("Canvas", "ItemName") != "COSMETIC 11") play.Run("click CosmeticsController.NextItem");
+            play.Run("click CosmeticsController.BuyItem");
+            Assert.Contains("! no active button is bound to CosmeticsController.BuyItem", play.Log.ToString());
+            while (Text("Canvas", "ItemName") != "COSMETIC 44") play.Run("click CosmeticsController.NextItem");
+            play.Run("click CosmeticsController.BuyItem", "wait 1");
+            Assert.Contains("Max: rewarded ad watched", play.Log.ToString());
+            Assert.True(Cosmetics.IsUnlocked("cosmetic_44") && !Cosmetics.IsUnlocked("cosmetic_11"));
+            Assert.Equal("cosmetic_44", SecurePrefs.GetString(Global.UserEquippedCosmetic));
+        }
+    }
+
+    [Fact]
     public void EventRewardShowsTheMissionAndPlaysTheEventsMode()
     {
         using (var play = Menu())
