@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Five;
 using SwrveUnity;
@@ -43,6 +44,8 @@ namespace Follower.Tests
         {
             using (var play = new Play())
             {
+                SecurePrefs.SetInt("classic_play", 1);   // one match played before, and won
+                SecurePrefs.SetInt("acc_classic", 1);
                 Play(play, 0, 25);
                 Assert.True(Loaded(Global.SceneGame) && Loaded("Level1") && !Loaded(Global.SceneMenu));
                 var players = Object.FindObjectsOfType<Player>();
@@ -57,7 +60,9 @@ namespace Follower.Tests
                 var target = typeof(NPC).GetField("targetSpawnPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 var bots = Object.FindObjectsOfType<NPC>();
                 Assert.True(bots.Length > 1 && bots.Select(bot => target.GetValue(bot)).Distinct().Count() == bots.Length);   // each bot its own start area
-                WaitForEnd(play, "classic_play");
+                WaitForEnd(play, "classic_play", 2);
+                Assert.True(Object.FindObjectOfType<ClassicFlowController>().GetWinRate() >= 0.5f);
+                Assert.Equal(SecurePrefs.GetFloat("wr_classic_play"), Object.FindObjectOfType<ClassicFlowController>().GetWinRate());
                 play.Run("screen");
                 Assert.True(UserData.Coins > 0 && UserData.Coins == SecurePrefs.GetLong("tk_coin"));
                 Assert.True(UserData.Experience > 0);
@@ -65,6 +70,59 @@ namespace Follower.Tests
                 play.Run("click ResultClassicController.Continue", "wait 4");
                 Assert.True(Loaded(Global.SceneMenu) && !Loaded(Global.SceneGame));
                 Assert.Equal(UserData.Coins.ToString(), PanelCoin.Instance.valueText.text);
+                Assert.Empty(EngineLoop.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void UnderACommaDecimalLocaleTheMatchReadsTheRemoteSpeeds()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var play = new Play())
+                {
+                    Play(play, 0, 30);
+                    Assert.Equal(0.96f, Human().levelUpData[1].percentageFromBaseSpeed);   // player_speed/level "1,0.96,..."
+                    Assert.Empty(EngineLoop.Exceptions);
+                }
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
+
+        [Fact]
+        public void APlayerWithoutHairOrClothesGathersAndBotsDetourAndFleeWhereAimed()
+        {
+            using (var play = new Play())
+            {
+                play.Run("wait 3");
+                // the player wears a cosmetic that comes with neither hair nor clothes mesh
+                SecurePrefs.SetString(Global.UserEquippedCosmetic, "cosmetic_2");
+                EngineLoop.Prefabs.Remove(Global.PathHairPlayerMesh + "hair_2");
+                EngineLoop.Prefabs.Remove(Global.PathClothePlayerMesh + "clothes_2");
+                Assert.Null(Resources.Load<GameObject>(Global.PathClothePlayerMesh + "clothes_2"));
+                Play(play, 0, 30);
+
+                // a bot that runs away heads for the point it flees to
+                var bot = Object.FindObjectsOfType<NPC>().OrderBy(npc => npc.PlayerInstance.FollowersCount).First();
+                var flee = bot.transform.position - bot.transform.position.normalized * 5f;
+                bot.state = StateID.Runaway;
+                bot.EnablePathCalculation();
+                bot.GetPath(flee);
+                Assert.Equal(new Vector3(flee.x, 0f, flee.z), bot.Path.corners.Last());
+
+                // a detour from a target past the map's left edge is as long as the way to it, and stays on the map
+                var half = LevelController.Instance.boundaryObjects[1].transform.position.x;
+                Vector3 from = new Vector3(-half + 2f, 0f, -half + 3f), target = new Vector3(-half - 0.5f, 0f, -half + 0.5f);
+                var detour = LevelController.Instance.AvailablePath(target, from);
+                Assert.True(Mathf.Abs(detour.x) < half && Mathf.Abs(detour.z) < half);
+                Assert.Equal(Vector3.Distance(target, from), Vector3.Distance(detour, from), 3);
+
+                var count = Human().FollowersCount;
+                Human().transform.position = Object.FindObjectsOfType<FollowerComponent>().First(f => f.currentLeader == null).transform.position;
+                play.Run("wait 1");
+                Assert.True(Human().FollowersCount > count, string.Join("\n", EngineLoop.Exceptions));
                 Assert.Empty(EngineLoop.Exceptions);
             }
         }
@@ -114,6 +172,29 @@ namespace Follower.Tests
                 play.Run("wait 3");
                 Assert.Equal(0, SecurePrefs.GetInt("classic_play"));
                 WaitForEnd(play, "classic_play", 1, 20);
+            }
+        }
+
+        [Fact]
+        public void WithFewerPlayersThanRankRowsARevivalWithNoFreePlaceEndsTheMatch()
+        {
+            using (var play = new Play())
+            {
+                play.Run("wait 3");
+                Remote("total_player_classic", "total_player", 3);
+                Play(play, 0, 60);
+                Assert.Equal(3, Object.FindObjectsOfType<Player>().Length);
+                var human = Human();
+                human.KillPlayer();
+                play.Run("wait 1");
+                // every place a revived player may take is crowded
+                var bot = Object.FindObjectsOfType<Player>().First(p => p.IsBot);
+                LevelController.Instance.playersSpawnerPosition = new List<LevelController.PlayerSpawnerPosition>
+                    { new LevelController.PlayerSpawnerPosition { center = bot.transform.position, radius = 10f } };
+                play.Run("click ClassicFlowController.OnReviveByAdsClicked");
+                WaitForEnd(play, "classic_play", 1, 20);
+                Assert.False(human.gameObject.activeSelf);
+                Assert.Empty(EngineLoop.Exceptions);
             }
         }
 
@@ -188,6 +269,9 @@ namespace Follower.Tests
                 Assert.True(Loaded(Global.SceneGame) && !Loaded(Global.SceneMenu));
                 Remote("result_change_scene_type", "scene_type", 0);
                 WaitForEnd(play, "solo_play", 2);
+                var winRate = Object.FindObjectOfType<SoloFlowController>().GetWinRate();   // the average of the two matches' progress
+                Assert.True(winRate > 0f && winRate < SecurePrefs.GetFloat("acc_solo"));
+                Assert.Equal(SecurePrefs.GetFloat("wr_solo_play"), winRate);
                 var best = SecurePrefs.GetInt("user_best_solo_score_follower");
                 Assert.True(best > 0);
                 Assert.True(UserData.Coins > 0 && UserData.Experience > 0);
@@ -202,6 +286,8 @@ namespace Follower.Tests
         {
             using (var play = new Play())
             {
+                SecurePrefs.SetInt("classic_play", 1);   // one match played before, and won
+                SecurePrefs.SetInt("acc_classic", 1);
                 Play(play, 2, 15);
                 Assert.NotNull(Object.FindObjectOfType<StayFlowController>());
                 Assert.Null(Object.FindObjectOfType<ClassicFlowController>());
@@ -210,7 +296,8 @@ namespace Follower.Tests
                 play.Run("wait 3");
                 Assert.True(Object.FindObjectOfType<StayFlowController>().gameTimer < timer);
                 Human().KillPlayer();   // out of the Stay match: it ends, into ResultClassic
-                WaitForEnd(play, "classic_play");
+                WaitForEnd(play, "classic_play", 2);
+                Assert.Equal(0.5f, Object.FindObjectOfType<StayFlowController>().GetWinRate());
                 play.Run("screen");
                 Assert.Contains("Rank/Value: ", play.Log.ToString());
                 Assert.True(UserData.Coins > 0 && UserData.Coins == SecurePrefs.GetLong("tk_coin"));

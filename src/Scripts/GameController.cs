@@ -468,7 +468,7 @@ namespace Follower
 
             playerBaseSpeed = RemoteVars.Get<float>("player_speed", "base");
             string playerLevelSpeedUnparsed = RemoteVars.Get<string>("player_speed", "level");
-            playerLevelSpeed = playerLevelSpeedUnparsed.Split(',').Select(float.Parse).ToArray();
+            playerLevelSpeed = playerLevelSpeedUnparsed.Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 
             // Patching constant speed.
             if (flow.IsSpeedConstant())
@@ -908,7 +908,7 @@ namespace Follower
                 meshObj.transform.localScale = Vector3.one;
                 for (int j = 0; j < meshObj.transform.childCount; j++)
                 {
-                    meshObj.transform.GetChild(0).transform.localScale = Vector3.one;
+                    meshObj.transform.GetChild(j).transform.localScale = Vector3.one;
                 }
 
                 //Set Replaceable Object
@@ -977,7 +977,7 @@ namespace Follower
 
                 AddToInstantiatedList(follower.gameObject);
                 allFollowers.Add(follower);
-                meshObj.transform.rotation = Quaternion.Euler(meshObj.transform.rotation.x, pov.eulerAngles.y - 180, meshObj.transform.rotation.z);
+                meshObj.transform.rotation = Quaternion.Euler(meshObj.transform.eulerAngles.x, pov.eulerAngles.y - 180, meshObj.transform.eulerAngles.z);
                 i++;
 
                 if (i >= maxCount)

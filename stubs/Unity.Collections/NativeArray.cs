@@ -1,5 +1,5 @@
 // Stand-in for Unity.Collections: a NativeArray is a plain managed array shared by every copy of the struct
-// (as the native buffer is), so a job's writes are seen by its owner.
+// (as the native buffer is), so a job's writes are seen by its owner. It keeps its allocator, which a scheduled job checks.
 using System;
 
 namespace Unity.Collections
@@ -9,11 +9,16 @@ namespace Unity.Collections
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Parameter)]
     public sealed class ReadOnlyAttribute : Attribute { }
 
-    public struct NativeArray<T> : IDisposable where T : struct
+    internal interface INativeContainer { Allocator Allocator { get; } }
+
+    public struct NativeArray<T> : IDisposable, INativeContainer where T : struct
     {
         T[] items;
+        Allocator allocator;
 
-        public NativeArray(int length, Allocator allocator) { items = new T[length]; }
+        public NativeArray(int length, Allocator allocator) { items = new T[length]; this.allocator = allocator; }
+
+        Allocator INativeContainer.Allocator { get { return allocator; } }
 
         public int Length { get { return items.Length; } }
 

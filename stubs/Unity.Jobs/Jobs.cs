@@ -1,5 +1,9 @@
 // Stand-in for Unity.Jobs: a parallel-for job runs its indices one after another, in place, on the calling thread, so a
-// handle is always complete.
+// handle is always complete. As Unity's job safety checks do, scheduling refuses a job that holds Temp memory.
+using System;
+using System.Reflection;
+using Unity.Collections;
+
 namespace Unity.Jobs
 {
     public interface IJobParallelFor
@@ -16,6 +20,9 @@ namespace Unity.Jobs
     {
         public static JobHandle Schedule<T>(this T jobData, int arrayLength, int innerloopBatchCount) where T : struct, IJobParallelFor
         {
+            foreach (var field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (field.GetValue(jobData) is INativeContainer container && container.Allocator == Allocator.Temp)
+                    throw new InvalidOperationException(typeof(T).Name + "." + field.Name + " is Temp memory, which a scheduled job may not use (allocate it with TempJob)");
             for (var i = 0; i < arrayLength; i++) jobData.Execute(i);
             return new JobHandle();
         }

@@ -33,11 +33,11 @@ namespace Follower
 
                 if (requiredLength <= 0) continue;
 
-                followersPosition = new NativeArray<float2>(requiredLength, Allocator.Temp);
-                followersVelocity = new NativeArray<float2>(requiredLength, Allocator.Temp);
-                targetsPosition = new NativeArray<float2>(requiredLength, Allocator.Temp);
-                followersSeed = new NativeArray<float>(requiredLength, Allocator.Temp);
-                isColliderEnabled = new NativeArray<int>(requiredLength, Allocator.Temp);
+                followersPosition = new NativeArray<float2>(requiredLength, Allocator.TempJob);
+                followersVelocity = new NativeArray<float2>(requiredLength, Allocator.TempJob);
+                targetsPosition = new NativeArray<float2>(requiredLength, Allocator.TempJob);
+                followersSeed = new NativeArray<float>(requiredLength, Allocator.TempJob);
+                isColliderEnabled = new NativeArray<int>(requiredLength, Allocator.TempJob);
 
                 float angleOffset = 0;
                 float circleEdges = 11;

@@ -508,7 +508,7 @@ namespace Follower
             }
 
             bool isPlayerOnTop5 = false;
-            for (int i = 0; i < topRanks.Length; i++)
+            for (int i = 0; i < topRanks.Length && i < allPlayersSortByScore.Count; i++)
             {
                 RankUI rank = topRanks[i];
                 if (!allPlayersSortByScore[i].gameObject.activeSelf)
@@ -883,9 +883,9 @@ namespace Follower
             float animationDuration = 0.25f;
             float totalSequenceDelay = 0.0f;
 
-            Sequence sequence = DOTween.Sequence();
-
             yield return new WaitForSeconds(2);
+
+            Sequence sequence = DOTween.Sequence();
 
             foreach (TextMeshProUGUI t in killAnnouncementTextTitles)
             {
@@ -974,7 +974,7 @@ namespace Follower
                 }
             }
 
-            if (gameEnded)
+            if (gameStopped)
             {
                 EndGame(true);
             }
@@ -1267,7 +1267,7 @@ namespace Follower
 
         public override float GetWinRate()
         {
-            return SecurePrefs.GetFloat("acc_classic");
+            return SecurePrefs.GetFloat("wr_classic_play");
         }
 
         void ShowResultScreen(bool isPlayerWin, int experienceGain, int coinGain, float delay, bool shouldShowRewarded, ResultClassicController.ResultType resultType)

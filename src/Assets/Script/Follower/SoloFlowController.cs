@@ -556,7 +556,7 @@ namespace Follower
 
         public override float GetWinRate()
         {
-            return SecurePrefs.GetFloat("acc_solo");
+            return SecurePrefs.GetFloat("wr_solo_play");
         }
         
         void ShowResultScreen(float progress, int experienceGain, int coinGain, float delay, int[] expCoin)

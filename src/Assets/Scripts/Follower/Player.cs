@@ -446,7 +446,7 @@ namespace Follower
 					}
 				}
 
-				if (needReplaceClothe)
+				if (needReplaceClothe && clotheInstance != null)
 				{
 					clotheRend = Instantiate(clotheInstance.gameObject).GetComponent<Renderer>();
 					clotheRend.transform.SetParent(follower.transform.GetChild(0));
@@ -454,14 +454,15 @@ namespace Follower
 					clotheRend.transform.localScale = Vector3.one;
 					clotheRend.transform.localRotation = Quaternion.Euler(-90, 0, 0);
 				}
-				else
+				else if (!needReplaceClothe)
 				{
 					clotheRend = followerBodyParts.ClotheGameObject.GetComponent<Renderer>();
 				}
 
-				clotheRend.sharedMaterial = clotheRenderer.sharedMaterial;
+				if (clotheRend != null)
+					clotheRend.sharedMaterial = clotheRenderer.sharedMaterial;
 
-				followerBodyParts.SetClothe(this.clotheId, clotheRend.gameObject);
+				followerBodyParts.SetClothe(this.clotheId, clotheRend != null ? clotheRend.gameObject : null);
 
 				Transform hairInst = null;
 				bool needReplaceHair = false;
@@ -479,7 +480,7 @@ namespace Follower
 					}
 				}
 
-				if (needReplaceHair)
+				if (needReplaceHair && hairInstance != null)
 				{
 					hairInst = Instantiate(hairInstance.gameObject).transform;
 					hairInst.transform.SetParent(follower.transform.GetChild(0));
@@ -488,12 +489,12 @@ namespace Follower
 					hairInst.transform.localRotation = Quaternion.Euler(-90, 0, 0);
 					hairInst.name = "hair";
 				}
-				else
+				else if (!needReplaceHair)
 				{
 					hairInst = followerBodyParts.HairGameObject.transform;
 				}
 
-				MeshFilter hairMeshFilter = hairInst.GetComponent<MeshFilter>();
+				MeshFilter hairMeshFilter = hairInst != null ? hairInst.GetComponent<MeshFilter>() : null;
 
 				if (hairMeshFilter != null)
 				{
@@ -504,7 +505,7 @@ namespace Follower
 					}
 				}
 
-				followerBodyParts.SetHair(this.hairId, hairInst.gameObject);
+				followerBodyParts.SetHair(this.hairId, hairInst != null ? hairInst.gameObject : null);
 			}
 		}
 		void Update()
@@ -628,6 +629,10 @@ namespace Follower
 
 					OnLevelUp?.Invoke();
 				}
+				else
+				{
+					OnLevelDown?.Invoke();
+				}
 				sequenceOnLevelChanged.OnComplete(() => {
 					meshContainer.transform.localPosition = Vector3.zero;
 					meshContainer.transform.rotation = Quaternion.identity;
@@ -650,7 +655,7 @@ namespace Follower
 
 			Vector3 newPos = pos;
 			Vector3 lastPos = pos;
-			lineRenderer.positionCount = 62;
+			lineRenderer.positionCount = 63;
 
 			int counter = 0;
 			for (theta = 0.1f; theta < Mathf.PI * 2; theta += 0.1f)
@@ -663,6 +668,7 @@ namespace Follower
 				lastPos = newPos;
 				counter += 1;
 			}
+			lineRenderer.SetPosition(counter, pos);
 		}
 	}
 }

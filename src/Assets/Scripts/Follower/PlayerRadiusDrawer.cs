@@ -58,7 +58,7 @@ namespace Follower
             Vector3 pos = transform.position + offset + new Vector3(x, 0.09f, y);
             Vector3 newPos = pos;
             Vector3 lastPos = pos;
-            lineRenderer.positionCount = 62;
+            lineRenderer.positionCount = 63;
             int counter = 0;
             for (theta = 0.1f; theta < Mathf.PI * 2; theta += 0.1f)
             {
@@ -69,6 +69,7 @@ namespace Follower
                 lastPos = newPos;
                 counter += 1;
             }
+            lineRenderer.SetPosition(counter, pos);
         }
     }
 }

@@ -54,6 +54,7 @@ namespace Follower
 		public void Show(bool force)
 		{
 			isShowing = true;
+			rect.DOKill();
 
 			if (!gameObject.activeSelf)
 			{

@@ -33,7 +33,7 @@ namespace Follower
 			{
 				','
 			})
-			select float.Parse(str)).ToArray<float>();
+			select float.Parse(str, System.Globalization.CultureInfo.InvariantCulture)).ToArray<float>();
 			for (int i = 0; i < this.offsetData.Length; i++)
 			{
 				this.offsetData[i].distance = distances[i];

@@ -86,7 +86,7 @@ namespace Follower
 			float deltaX = 0f;
 			float deltaZ = 0f;
 
-			float distance = (targetPosition - npcPosition).sqrMagnitude;
+			float distance = (targetPosition - npcPosition).magnitude;
 			if (borderPosition == Vector3.zero)
 			{
 				return targetPosition;
@@ -286,9 +286,9 @@ namespace Follower
 
 			//X
 			if (targetPosition.x < boundaries[0].x)
-				X = 1;
-			else if (targetPosition.x > boundaries[1].x)
 				X = -1;
+			else if (targetPosition.x > boundaries[1].x)
+				X = 1;
 
 			//Z
 			if (targetPosition.z > boundaries[1].z)

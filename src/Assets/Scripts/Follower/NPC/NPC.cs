@@ -217,7 +217,7 @@ namespace Follower
                         playerPosition = SceneSingleton<GameController>.Instance.CurrentPlayer.transform.position;
                     }
 
-                    randomPosition = new Vector3(playerPosition.x, 0, playerPosition.z);
+                    randomPosition = new Vector3(playerPosition.x + randomX, 0, playerPosition.z + randomZ);
                 }
             }
             else
@@ -231,6 +231,7 @@ namespace Follower
                     }
                     else
                     {
+                        randomPosition = destinationPosition.Value;
                         Vector3 path = destinationPosition.Value - transform.position;
                         RaycastHit hit;
                         Ray ray = new Ray(transform.position, path);
@@ -638,7 +639,7 @@ namespace Follower
                     {
                         float dist = (Path.corners[PathIndex] - transform.position).sqrMagnitude;
 
-                        if (dist < magnitudeTreshold)
+                        if (dist < magnitudeTreshold * magnitudeTreshold)
                         {
                             pathIndex++;
                             if (pathIndex == Path.corners.Length)

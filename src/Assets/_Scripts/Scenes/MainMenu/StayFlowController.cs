@@ -691,9 +691,9 @@ namespace Follower
         {
             float animationDuration = 0.25f;
             float totalSequenceDelay = 0f;
-            var sequence = DOTween.Sequence();
-
             yield return new WaitForSeconds(2f);
+
+            var sequence = DOTween.Sequence();
 
             foreach (var killAnnouncementTextTitle in killAnnouncementTextTitles)
             {
@@ -857,7 +857,7 @@ namespace Follower
 
         public override float GetWinRate()
         {
-            return SecurePrefs.GetFloat("acc_classic");
+            return SecurePrefs.GetFloat("wr_classic_play");
         }
         
         #region Result Screen

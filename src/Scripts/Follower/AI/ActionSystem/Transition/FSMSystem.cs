@@ -100,6 +100,7 @@ namespace Follower
             }
 
             // Update the currentStateID and currentState		
+            previousStateID = currentStateID;
             currentStateID = id;
             foreach (FSMState state in states)
             {
@@ -108,6 +109,7 @@ namespace Follower
                     // Do the post processing of the state before setting the new one
                     currentState.DoBeforeLeaving();
 
+                    previousState = currentState;
                     currentState = state;
 
                     // Reset the state to its desired condition before it can reason or act
