@@ -147,6 +147,10 @@ public class MenuScreenTests
             play.Run("press coin.small", "press BUNDLES", "press STAR BUNDLE");
             Assert.Equal(0, UserData.Coins);
             Assert.False(AppController.Instance.IsBundleBought("bundle.star"));
+            MaxSdk.FailNextRewardedAd = true;   // an ad that fails to display gives nothing and leaves the next one free to show
+            play.Run("click ShopController.FreeCoin", "wait 2");
+            Assert.Equal(0, UserData.Coins);
+            Assert.True(Albeza.AlbezaController.Instance.IsInputEnabled);
             play.Run("click ShopController.FreeCoin", "wait 2");
             Assert.Equal(50, UserData.Coins);
             play.Run("click ShopController.Back", "wait 2");

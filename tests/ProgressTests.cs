@@ -26,6 +26,15 @@ namespace Follower.Tests
                 Assert.Equal("Hotshot", PanelExperience.Instance.textRankName.text);
                 Assert.Equal(120L, UserData.AddCoins(120));
                 Assert.Equal(20L, UserData.AddCoins(-100));
+                // the per-level table with a level that needs no experience: the experience is kept, no endless level-ups
+                MatchTests.Remote("player_experience", "level_up_data", "100,0");
+                SecurePrefs.SetBool("is_using_new_level_up_data", true);
+                UserData.Initialize();
+                UserData.AddExperience(150);                      // 250 + 150: level 1 for 100, then level 1 asks for 0
+                Assert.Equal(1, UserData.Level);
+                Assert.Equal(300, UserData.Experience);
+                SecurePrefs.SetBool("is_using_new_level_up_data", false);
+                UserData.Initialize();
             }
         }
 

@@ -20,8 +20,9 @@ namespace Follower
         protected abstract string OwnedPrefix { get; }
         protected abstract string EquippedKey { get; }
 
-        private void Awake()
+        protected override void Awake()
         {
+            base.Awake();
             onClick.AddListener(Select);
         }
 

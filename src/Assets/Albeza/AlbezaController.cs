@@ -256,6 +256,12 @@ namespace Albeza
                 done(isRewardEarned);
         }
 
+        // An ad that could not be shown ends as one closed unwatched.
+        private void OnRewardedAdFailedToDisplay(string adUnitId, int errorCode)
+        {
+            OnRewardedAdHidden(adUnitId);
+        }
+
         private void OnInterstitialHidden(string adUnitId)
         {
             EnableInput();
@@ -285,6 +291,7 @@ namespace Albeza
             MaxSdkCallbacks.OnSdkInitializedEvent += OnSdkInitialized;
             MaxSdkCallbacks.OnRewardedAdReceivedRewardEvent += OnRewardedAdReceivedReward;
             MaxSdkCallbacks.OnRewardedAdHiddenEvent += OnRewardedAdHidden;
+            MaxSdkCallbacks.OnRewardedAdFailedToDisplayEvent += OnRewardedAdFailedToDisplay;
             MaxSdkCallbacks.OnInterstitialHiddenEvent += OnInterstitialHidden;
             isSubscribed = true;
         }
@@ -306,6 +313,7 @@ namespace Albeza
             MaxSdkCallbacks.OnSdkInitializedEvent -= OnSdkInitialized;
             MaxSdkCallbacks.OnRewardedAdReceivedRewardEvent -= OnRewardedAdReceivedReward;
             MaxSdkCallbacks.OnRewardedAdHiddenEvent -= OnRewardedAdHidden;
+            MaxSdkCallbacks.OnRewardedAdFailedToDisplayEvent -= OnRewardedAdFailedToDisplay;
             MaxSdkCallbacks.OnInterstitialHiddenEvent -= OnInterstitialHidden;
             isSubscribed = false;
         }

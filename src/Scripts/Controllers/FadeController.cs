@@ -52,7 +52,11 @@ public class FadeController : Singleton<FadeController>
     void HideFade(Action action = null)
     {
         if (!gameObject.activeSelf)
+        {
+            if (action != null)
+                action();
             return;
+        }
 
         if (showCoroutine != null)
         {

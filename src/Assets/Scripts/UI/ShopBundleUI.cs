@@ -75,8 +75,8 @@ namespace Follower
 					durationText.Append("D ");
 					durationText.Append(hours);
 					durationText.Append("H ");
-					durationText.Append(seconds);
-					durationText.Append("S");
+					durationText.Append(minutes);
+					durationText.Append("M");
 				}
 				else
 				{

@@ -130,7 +130,7 @@ namespace Follower
 				long userExperience = Experience;
 				long experienceAfter = userExperience + experience;
 
-				while (experienceAfter >= ExperienceRequired)
+				while (ExperienceRequired > 0 && experienceAfter >= ExperienceRequired)
 				{
 					experienceAfter -= ExperienceRequired;
 					SecurePrefs.SetLong("user_exp", experienceAfter);

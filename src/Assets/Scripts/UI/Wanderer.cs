@@ -18,6 +18,8 @@ namespace Follower
 			pathIndex = -1;
 			NavMesh.CalculatePath(transform.position, targetPosition, NavMesh.AllAreas, path);
 			pathIndex = 1;
+			if (path.corners.Length < 2)
+				Destroy(gameObject);
 		}
 
 		void Update()

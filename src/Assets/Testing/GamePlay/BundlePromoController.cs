@@ -48,8 +48,8 @@ namespace Follower
 					stringBuilder.Append("D ");
 					stringBuilder.Append(hours);
 					stringBuilder.Append("H ");
-					stringBuilder.Append(seconds);
-					stringBuilder.Append("S");
+					stringBuilder.Append(minutes);
+					stringBuilder.Append("M");
 				}
 				else
 				{

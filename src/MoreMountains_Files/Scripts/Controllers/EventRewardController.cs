@@ -94,7 +94,7 @@ namespace Follower
                             isEventIndexSet = true;
                             eventIndex = Mathf.Max(0, allSubEvents.Count - 1);
                         }
-                        else if (!Cosmetics.IsUnlocked(data.subEvents[j].rewardId))
+                        else if (!Cosmetics.IsUnlocked(data.subEvents[j].rewardId) || j == data.subEvents.Length - 1)
                         {
                             isEventIndexSet = true;
                             eventIndex = Mathf.Max(0, allSubEvents.Count - 1);

@@ -162,7 +162,7 @@ namespace Follower
                     int totalCoins = coins.Length;
                     int totalGroup = totalCoins / 2;
                     if (totalCoins % 2 != 0) totalGroup += 1;
-                    float combinedPadding = gridLayoutGroup.padding.top + gridLayoutGroup.padding.top + 360;
+                    float combinedPadding = gridLayoutGroup.padding.top + gridLayoutGroup.padding.bottom + 360;
                     float combinedCellSize = gridLayoutGroup.cellSize.y * totalGroup;
                     float combinedSpacing = gridLayoutGroup.spacing.y * totalGroup;
                     adjustedSizeDelta.y = combinedPadding + combinedCellSize + combinedSpacing;
@@ -197,7 +197,7 @@ namespace Follower
                     GridLayoutGroup gridLayoutGroup = this.bundlesContainer.gameObject.GetComponent<GridLayoutGroup>();
                     Vector2 adjustedSizeDelta = this.bundlesContainer.sizeDelta;
                     int totalBundles = bundles.Length;
-                    float combinedPadding = gridLayoutGroup.padding.top + gridLayoutGroup.padding.top + 360;
+                    float combinedPadding = gridLayoutGroup.padding.top + gridLayoutGroup.padding.bottom + 360;
                     float combinedCellSize = gridLayoutGroup.cellSize.y * totalBundles;
                     float combinedSpacing = gridLayoutGroup.spacing.y * totalBundles;
                     adjustedSizeDelta.y = combinedPadding + combinedCellSize + combinedSpacing;

@@ -89,7 +89,7 @@ public class HolidayEventController : Five.Singleton<HolidayEventController>
 						dayCount = NewDay;
 					else
 						dayCount = 0;
-					if (System.DateTime.Now.Hour >= 10)
+					if (System.DateTime.Now >= System.DateTime.Today.AddHours (resetHour).AddMinutes (resetMinute).AddSeconds (resetSecond))
 						nextResetTicks = System.DateTime.Today.AddDays (1).AddHours (resetHour).AddMinutes (resetMinute).AddSeconds (resetSecond).Ticks;
 					else
 						nextResetTicks = System.DateTime.Today.AddHours (resetHour).AddMinutes (resetMinute).AddSeconds (resetSecond).Ticks;

@@ -727,6 +727,7 @@ namespace Follower
                     originalScale = originalScaleButtonDoubleReward;
                 }
 
+                rectTransform.gameObject.SetActive(true);
                 rectTransform.transform.localScale = originalScale;
             }
         }
@@ -913,7 +914,7 @@ namespace Follower
                 if (allInstantiatedGameObject[i] != null)
                 {
                     Destroy(allInstantiatedGameObject[i]);
-                    allInstantiatedGameObject.RemoveAt(0);
+                    allInstantiatedGameObject.RemoveAt(i);
                 }
                 else
                 {

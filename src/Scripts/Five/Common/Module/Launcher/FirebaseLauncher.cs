@@ -7,10 +7,10 @@ namespace Five.Module.Launcher
 {
     public class FirebaseLauncher : ILauncher
     {
-        private static bool isAvailable;
+        private static volatile bool isAvailable;
         public static bool IsAvailable => isAvailable;
 
-        private static bool isInitialized;
+        private static volatile bool isInitialized;
         public static bool IsInitialized => isInitialized;
         private static Action<Task<Firebase.DependencyStatus>> gm = null;
 
@@ -31,8 +31,7 @@ namespace Five.Module.Launcher
 
             Firebase.FirebaseApp.CheckDependenciesAsync().ContinueWith(task =>
             {
-                isInitialized = true;
-                Firebase.DependencyStatus dependencyStatus = task.Result;
+                Firebase.DependencyStatus dependencyStatus = task.Status == TaskStatus.RanToCompletion ? task.Result : Firebase.DependencyStatus.UnavailableOther;
                 if (dependencyStatus == Firebase.DependencyStatus.Available)
                 {
                     isAvailable = true;
@@ -45,6 +44,7 @@ namespace Five.Module.Launcher
                       "Could not resolve all Firebase dependencies: {0}", dependencyStatus));
                     // Firebase Unity SDK is not safe to use here.
                 }
+                isInitialized = true;
             });
         }
     }
