@@ -18,9 +18,15 @@ namespace Unity.Jobs
 
     public static class IJobParallelForExtensions
     {
+        // A job type's fields, read once: Schedule runs every frame.
+        static class JobFields<T>
+        {
+            internal static readonly FieldInfo[] All = typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
         public static JobHandle Schedule<T>(this T jobData, int arrayLength, int innerloopBatchCount) where T : struct, IJobParallelFor
         {
-            foreach (var field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            foreach (var field in JobFields<T>.All)
                 if (field.GetValue(jobData) is INativeContainer container && container.Allocator == Allocator.Temp)
                     throw new InvalidOperationException(typeof(T).Name + "." + field.Name + " is Temp memory, which a scheduled job may not use (allocate it with TempJob)");
             for (var i = 0; i < arrayLength; i++) jobData.Execute(i);
