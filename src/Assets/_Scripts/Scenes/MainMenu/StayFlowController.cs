@@ -268,10 +268,10 @@ namespace Follower
             {
                 if (allPlayers[i] != player)
                 {
-                    float x = player.textName.transform.localScale.x * (player.transform.localScale.x / allPlayers[i].transform.localScale.x);
-                    float y = player.backgroundName.transform.localScale.x * (player.transform.localScale.x / allPlayers[i].transform.localScale.x);
-                    allPlayers[i].textName.transform.localScale = x * Vector3.one;
-                    allPlayers[i].backgroundName.transform.localScale = y * Vector3.one;
+                    float nameScale = player.textName.transform.localScale.x * (player.transform.localScale.x / allPlayers[i].transform.localScale.x);
+                    float backgroundScale = player.backgroundName.transform.localScale.x * (player.transform.localScale.x / allPlayers[i].transform.localScale.x);
+                    allPlayers[i].textName.transform.localScale = nameScale * Vector3.one;
+                    allPlayers[i].backgroundName.transform.localScale = backgroundScale * Vector3.one;
                 }
             }
         }
@@ -293,16 +293,16 @@ namespace Follower
                 endGame = true;
             }
 
-            int killCount = 0;
+            int deadPlayerCount = 0;
             for (int i = 0; i < allPlayers.Count; i++)
             {
                 if (!allPlayers[i].gameObject.activeSelf)
                 {
-                    killCount++;
+                    deadPlayerCount++;
                 }
             }
 
-            if (killCount == totalPlayers - 1)
+            if (deadPlayerCount == totalPlayers - 1)
             {
                 endGame = true;
             }
@@ -817,11 +817,11 @@ namespace Follower
             }
 
             int totalPlay = SecurePrefs.AddInt("classic_play", 1);
-            int win = SecurePrefs.GetInt("acc_classic");
-            int playerWin = isPlayerWin ? win + 1 : win;
-            SecurePrefs.SetInt("acc_classic", playerWin);
-            float accClassic = (float)playerWin / (float) totalPlay;
-            SecurePrefs.SetFloat("wr_classic_play", accClassic);
+            int wins = SecurePrefs.GetInt("acc_classic");
+            int newWins = isPlayerWin ? wins + 1 : wins;
+            SecurePrefs.SetInt("acc_classic", newWins);
+            float winRate = (float)newWins / (float) totalPlay;
+            SecurePrefs.SetFloat("wr_classic_play", winRate);
             #endregion
             
             gameEnded = true;
