@@ -1160,7 +1160,7 @@ namespace Follower
                 int totalAccScore = isPlayerWin ? ++totalAccScoreCount : totalAccScoreCount;
                 SecurePrefs.SetInt("acc_classic", totalAccScore);
 
-                float totalWr = (float) totalAccScore / (float) totalPlayCount;
+                float totalWr = (float) totalAccScore / totalPlayCount;
 
                 SecurePrefs.SetFloat("wr_classic_play", totalWr);
                 

@@ -125,7 +125,7 @@ namespace Follower
             get
             {
                 return (float) player.FollowersCount /
-                       (float) followerCountForHighestReward;
+                       followerCountForHighestReward;
             }
         }
 

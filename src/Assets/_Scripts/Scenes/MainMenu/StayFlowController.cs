@@ -349,7 +349,7 @@ namespace Follower
             }
 
             gameTimer = Mathf.Max(0f, gameTimer - Time.deltaTime);
-            textGameTimer.text = ToTimer((long)Mathf.Ceil(gameTimer));;
+            textGameTimer.text = ToTimer((long)Mathf.Ceil(gameTimer));
 
             if (gameTimer <= 0f)
             {
@@ -820,7 +820,7 @@ namespace Follower
             int wins = SecurePrefs.GetInt("acc_classic");
             int newWins = isPlayerWin ? wins + 1 : wins;
             SecurePrefs.SetInt("acc_classic", newWins);
-            float winRate = (float)newWins / (float) totalPlay;
+            float winRate = (float)newWins / totalPlay;
             SecurePrefs.SetFloat("wr_classic_play", winRate);
             #endregion
             
