@@ -148,7 +148,8 @@ namespace Follower
                 new GameObject("EventSystem").AddComponent<EventSystem>();
 
                 // The bots' first targets: indexes into the map's followersSpawnerPosition (every map has nine areas),
-                // one a bot, the corners first; NPCManager.Setup (NPCManager.cs:51,69) sends every bot to the last one.
+                // one a bot, the corners first; NPCManager.Setup sends the i-th bot to area npcTargets[i] (a bot past the
+                // list's end to a random one).
                 NPCManager npcs = new GameObject("NPCManager").AddComponent<NPCManager>();
                 npcs.npcTargets = new[] { 0, 2, 6, 8, 1, 3, 5, 7, 4 };
 
