@@ -9,7 +9,6 @@ using Five;
 using UnityEngine.SceneManagement;
 using Albeza;
 using UnityEngine.Events;
-using Five.ECS;
 using Unity.Entities;
 
 namespace Follower
