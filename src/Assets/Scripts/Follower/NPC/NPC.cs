@@ -421,19 +421,19 @@ namespace Follower
             float x = detectionRadius * Mathf.Cos(rad);
             float z = detectionRadius * Mathf.Sin(rad);
 
-            Vector3 ATK = (transform.position + new Vector3(x, 0f, z));
-            Vector3 ATKLast = ATK;
+            Vector3 circlePoint = (transform.position + new Vector3(x, 0f, z));
+            Vector3 firstCirclePoint = circlePoint;
 
             for (rad = 0.1f; rad < (2 * Mathf.PI); rad += 0.1f)
             {
                 x = detectionRadius * Mathf.Cos(rad);
                 z = detectionRadius * Mathf.Sin(rad);
-                Vector3 ATKNext = (transform.position + new Vector3(x, 0f, z));
-                Debug.DrawLine(ATK, ATKNext);
+                Vector3 nextCirclePoint = (transform.position + new Vector3(x, 0f, z));
+                Debug.DrawLine(circlePoint, nextCirclePoint);
 
-                ATK = ATKNext;
+                circlePoint = nextCirclePoint;
             }
-            Debug.DrawLine(ATK, ATKLast);
+            Debug.DrawLine(circlePoint, firstCirclePoint);
 
             timerSinceGameNotStarted += Time.deltaTime;
             if (SceneSingleton<GameController>.Instance.GameStarted)
