@@ -232,24 +232,24 @@ namespace Follower
                     else
                     {
                         randomPosition = destinationPosition.Value;
-                        Vector3 path = destinationPosition.Value - transform.position;
+                        Vector3 toDestination = destinationPosition.Value - transform.position;
                         RaycastHit hit;
-                        Ray ray = new Ray(transform.position, path);
+                        Ray ray = new Ray(transform.position, toDestination);
                         if (Physics.Raycast(ray, out hit))
                         {
                             if (hit.transform.gameObject.name == "Borders")
                             {
-                                float perpendicularLenghtValue = 0f;
+                                float perpendicularLength = 0f;
 
-                                if ((path.x * path.x) > (path.z * path.z))
+                                if ((toDestination.x * toDestination.x) > (toDestination.z * toDestination.z))
                                 {
-                                    perpendicularLenghtValue = path.x;
-                                    randomPosition = Vector3.forward * perpendicularLenghtValue;
+                                    perpendicularLength = toDestination.x;
+                                    randomPosition = Vector3.forward * perpendicularLength;
                                 }
                                 else
                                 {
-                                    perpendicularLenghtValue = path.z;
-                                    randomPosition = Vector3.right * perpendicularLenghtValue;
+                                    perpendicularLength = toDestination.z;
+                                    randomPosition = Vector3.right * perpendicularLength;
                                 }
                             }
                         }
