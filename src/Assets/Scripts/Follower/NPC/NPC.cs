@@ -381,7 +381,7 @@ namespace Follower
                     velocityModifier = 1.125f;
                     break;
             }
-            currentMaskFollowers = new int[SceneSingleton<GameController>.Instance.TotalFollowers];
+            followerLayers = new int[SceneSingleton<GameController>.Instance.TotalFollowers];
         }
 
         void Update()
@@ -690,28 +690,28 @@ namespace Follower
             }
         }
 
-        int currentMask;
-        int[] currentMaskFollowers;
+        int playerLayer;
+        int[] followerLayers;
 
         string mapSceneName;
         string mapId;
         void DisableRaycastFollowers(Player player)
         {
-            currentMask = player.gameObject.layer;
+            playerLayer = player.gameObject.layer;
             player.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
             for (int i = 0; i < player.FollowersList.Count; i++)
             {
-                currentMaskFollowers[i] = player.FollowersList[i].gameObject.layer;
+                followerLayers[i] = player.FollowersList[i].gameObject.layer;
                 player.FollowersList[i].gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
             }
         }
 
         public void EnableRaycastFollower(Player player)
         {
-            player.gameObject.layer = currentMask;
+            player.gameObject.layer = playerLayer;
             for (int i = 0; i < player.FollowersList.Count; i++)
             {
-                player.FollowersList[i].gameObject.layer = currentMaskFollowers[i];
+                player.FollowersList[i].gameObject.layer = followerLayers[i];
             }
         }
 
