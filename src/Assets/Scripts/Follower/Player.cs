@@ -334,7 +334,6 @@ namespace Follower
 		{
             transform.position = new Vector3(pos.x, transform.position.y, pos.z);
 
-            var totalFollowers = GameController.Instance.AllFollowers.Count;
             int followerCount = 0;
 
             for (int i = 0; i < GameController.Instance.AllFollowers.Count; i++)
