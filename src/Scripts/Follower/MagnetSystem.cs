@@ -97,7 +97,7 @@ namespace Follower
 
                                         if (!component.currentLeader.IsBot)
                                         {
-                                            string killZed = follower.currentLeader.PlayerName;
+                                            string victimName = follower.currentLeader.PlayerName;
                                             int killCount = component.currentLeader.killCount;
 
                                             if (GameController.gameMode == GameController.GameMode.Classic)
@@ -105,7 +105,7 @@ namespace Follower
                                                 SceneSingleton<MissionManager>.Instance.PlayerKill();
                                                 if (Singleton<HolidayEventController>.Instance != null && Singleton<HolidayEventController>.Instance.IsActive)
                                                     Singleton<HolidayEventController>.Instance.MissionKill(killCount);
-                                                ((ClassicFlowController)flow).AnnounceKill(killCount, killZed);
+                                                ((ClassicFlowController)flow).AnnounceKill(killCount, victimName);
                                             }
                                         }
                                         
