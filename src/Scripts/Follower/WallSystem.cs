@@ -45,7 +45,6 @@ namespace Follower
                 if (filter.data[i] != null)
                 {
                     Wall wall = filter.data[i];
-                    Player player = gameController.CurrentPlayer;
                     float angleInitial = 0;
 
                     switch (wall.direction)
