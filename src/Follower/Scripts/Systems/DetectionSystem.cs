@@ -8,7 +8,6 @@ namespace Follower
 		private readonly int mask = LayerMask.GetMask("Movable", "OutsideScreen");
 		protected override void OnUpdate()
 		{
-			float deltaTime = Time.deltaTime;
 			foreach (var entity in GetEntities<Filter>())
 			{
 				if (!entity.detectionData.isDetectionEnabled)
