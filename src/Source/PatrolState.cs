@@ -36,8 +36,8 @@ public class PatrolState : FSMState
                 {
                     if (npc.NearbyMagnet.currentLeader.IsBot)
                     {
-                        var target = npc.NearbyMagnet.currentLeader.GetComponent<NPC>().Difficulty;
-                        if ((int)npc.Difficulty < (int)target)
+                        var enemyDifficulty = npc.NearbyMagnet.currentLeader.GetComponent<NPC>().Difficulty;
+                        if (npc.Difficulty < enemyDifficulty)
                         {
                             // Do nothing
                             return;
