@@ -50,15 +50,15 @@ namespace Follower
                 {
                     if (npcTargets.Length <= i)
                     {
-                        int middle = followerSpawnerPosition.Count; 
-                        int startRandomRange = Random.Range(0, middle / 10);
+                        int spawnerCount = followerSpawnerPosition.Count; 
+                        int startRandomRange = Random.Range(0, spawnerCount / 10);
                         switch (npc.Difficulty)
                         {
                             case Difficulty.Easy:
-                                startRandomRange = Random.Range(middle / 5, middle);
+                                startRandomRange = Random.Range(spawnerCount / 5, spawnerCount);
                                 break;
                             case Difficulty.Normal:
-                                startRandomRange = Random.Range(middle / 10, middle);
+                                startRandomRange = Random.Range(spawnerCount / 10, spawnerCount);
                                 break;
                         }
 
