@@ -51,18 +51,18 @@ namespace Follower
                     if (npcTargets.Length <= i)
                     {
                         int spawnerCount = followerSpawnerPosition.Count; 
-                        int startRandomRange = Random.Range(0, spawnerCount / 10);
+                        int spawnerIndex = Random.Range(0, spawnerCount / 10);
                         switch (npc.Difficulty)
                         {
                             case Difficulty.Easy:
-                                startRandomRange = Random.Range(spawnerCount / 5, spawnerCount);
+                                spawnerIndex = Random.Range(spawnerCount / 5, spawnerCount);
                                 break;
                             case Difficulty.Normal:
-                                startRandomRange = Random.Range(spawnerCount / 10, spawnerCount);
+                                spawnerIndex = Random.Range(spawnerCount / 10, spawnerCount);
                                 break;
                         }
 
-                        npc.TargetSpawnPosition = followerSpawnerSortedPercentage[startRandomRange].center;
+                        npc.TargetSpawnPosition = followerSpawnerSortedPercentage[spawnerIndex].center;
                     }
                     else
                     {
