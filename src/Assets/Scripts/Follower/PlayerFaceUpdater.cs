@@ -37,14 +37,13 @@ namespace Follower
 
             Texture tex = meshRenderer.sharedMaterial.GetTexture("_MainTex");
 
-            float width = (tex.width / sizePerFace);
-            float height = (tex.height / sizePerFace);
+            float facesPerRow = (tex.width / sizePerFace);
 
             float ratioSizeW = sizePerFace / tex.width;
             float ratioSizeH = sizePerFace / tex.height;
 
-            float col = (faceIndex) % width;
-            float row = Mathf.Floor((faceIndex) / width);
+            float col = (faceIndex) % facesPerRow;
+            float row = Mathf.Floor((faceIndex) / facesPerRow);
 
             if (originalUVs == null)
             {
