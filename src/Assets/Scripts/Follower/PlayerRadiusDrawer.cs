@@ -40,14 +40,14 @@ namespace Follower
                 radiusSpriteRenderer = GetComponentInChildren<SpriteRenderer>();
 
             var color = Cosmetics.GetCircleColor(id);
-            var sColor = Cosmetics.GetCircleOpacityColor(id);
+            var opacityColor = Cosmetics.GetCircleOpacityColor(id);
 
             lineRenderer.startColor = color;
             lineRenderer.endColor = color;
             lineRenderer.startWidth = width;
             lineRenderer.endWidth = width;
 
-            radiusSpriteRenderer.color = sColor;
+            radiusSpriteRenderer.color = opacityColor;
         }
 
         void DrawRadius()
