@@ -105,7 +105,7 @@ namespace Follower
                         {
                             follower.rb.velocity = new Vector3(calculateJob.followersVelocity[f].x, 0, calculateJob.followersVelocity[f].y);
                         }
-                        follower.col.enabled = calculateJob.isColliderEnabled[f] == 1 ? true : false;
+                        follower.col.enabled = calculateJob.isColliderEnabled[f] == 1;
 
                         Transform bodyTransform = follower.transform.GetChild(0);
                         if (bodyTransform != null && filter.data[i].player.CurrentDirection != Vector3.zero)
