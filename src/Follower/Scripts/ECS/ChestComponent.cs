@@ -6,7 +6,7 @@ namespace Follower
 {
 	public class ChestComponent : MonoBehaviour
 	{
-		#region EditorFIelds
+		#region EditorFields
 
 		public Sprite icon;
 		public AudioClip sfxExplode;
