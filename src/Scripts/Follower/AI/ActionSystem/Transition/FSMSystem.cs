@@ -11,7 +11,7 @@ namespace Follower
 
         private List<FSMState> states;
 
-        // The three main state variables
+        // The main state variables: the previous and the current state, each with its id
         // They cannot be changed by the player manually, must react to the 
         // world and the Reason and Act methods
         private StateID previousStateID;
