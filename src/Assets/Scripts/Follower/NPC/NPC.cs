@@ -50,16 +50,16 @@ namespace Follower
 
         Vector3 destinationPosition;
 
-        bool canFindingPath = true;
+        bool canFindPath = true;
         public void EnablePathCalculation()
         {
             pathIndex = path.corners.Length - 1;
-            canFindingPath = true;
+            canFindPath = true;
         }
 
         public void DisablePathCalculation()
         {
-            canFindingPath = false;
+            canFindPath = false;
         }
 
         [SerializeField] protected float randomPathRadius = 50f;
@@ -147,7 +147,7 @@ namespace Follower
 
         public void GetPath(Vector3? destinationPosition = null)
         {
-            if (!canFindingPath || pathIndex < (path.corners.Length - 1))
+            if (!canFindPath || pathIndex < (path.corners.Length - 1))
             {
                 return;
             }
