@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Follower.Tests;
 
-// The menu side screens (jobs 10-22), through the start program's commands.
+// The menu and the side screens it opens (settings, GDPR, shop, promos, gacha, cosmetics...), through the start program's commands.
 public class MenuScreenTests
 {
     static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }

@@ -467,7 +467,7 @@ namespace Follower
             ScreenBubble(canvas, controller, "BuyItem", "EquipItem");
         }
 
-        // The first commit's older skin screen, head (hair) and body (clothes) lists; nothing in the game opens it.
+        // The Skins screen, with its head (hair) and body (clothes) lists; nothing in the game opens it.
         private static void BuildSkins()
         {
             SkinsController controller = new GameObject("SkinsController").AddComponent<SkinsController>();

@@ -1,6 +1,6 @@
 namespace Follower
 {
-    // The head (hair) and body (clothes) skins of the older skin screen: the icons are
+    // The head (hair) and body (clothes) skins of the Skins screen: the icons are
     // Global.PathHeadSprite / Global.PathBodySprite + id; a skin with no price is owned from the start.
     public static class Skins
     {
