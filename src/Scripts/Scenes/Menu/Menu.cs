@@ -280,7 +280,7 @@ namespace Follower
             {
                 playerCircleRadius.UpdateColor(Five.SecurePrefs.GetString("user_equipped_circle"));
 
-                int idx = 2; // start from the 3rd palyer
+                int idx = 2; // start from the 3rd player
 
                 if (isFollowerStartByLevelSystemEnabled)
                     idx = Mathf.Clamp(UserData.Level, 0, UserData.maxLevel) + 1;
@@ -299,9 +299,9 @@ namespace Follower
                     pm.UpdateMesh(Five.SecurePrefs.GetString("user_equipped_cosmetic"));
                     pf.UpdateFace(Five.SecurePrefs.GetString("user_equipped_face"));
 
-                    Vector3 orgPos = pm.transform.localPosition +
+                    Vector3 raisedPos = pm.transform.localPosition +
                         new Vector3(0, playerAnimationYOffset, 0);
-                    pm.transform.localPosition = orgPos;
+                    pm.transform.localPosition = raisedPos;
                     pm.transform.localScale = Vector3.zero;
 
                     pm.transform.DOComplete(false);
@@ -399,7 +399,7 @@ namespace Follower
             public void InitializeStartBigger(int amount)
             {
                 startsBiggerAmount = amount;
-                isStartBiggerSystemEnabled = amount > 0 ? true : false;
+                isStartBiggerSystemEnabled = amount > 0;
 
                 textStartsBiggerAmount.text = "+" + amount.Format();
 
@@ -586,8 +586,7 @@ namespace Follower
                 },
                 completed = () =>
                 {
-                    bool check = true;
-                    return NewCosmeticPopupController.Instance == null && isInitialized == check;
+                    return NewCosmeticPopupController.Instance == null && isInitialized;
                 }
             });
         }
@@ -618,13 +617,13 @@ namespace Follower
 
             if (isBuffEnabled > 0 && isFirstBuff && Five.SecurePrefs.GetInt("session_id") >= 2)
             {
-                var new_user_buff_start = Five.SecurePrefs.GetLong("user_buff_start");
+                var buffStart = Five.SecurePrefs.GetLong("user_buff_start");
 
-                Debug.Log("User buff start: " + new_user_buff_start);
+                Debug.Log("User buff start: " + buffStart);
 
-                if (new_user_buff_start > 0)
+                if (buffStart > 0)
                 {
-                    if (System.DateTime.UtcNow.Ticks - new_user_buff_start >= 10 * System.TimeSpan.TicksPerMinute)
+                    if (System.DateTime.UtcNow.Ticks - buffStart >= 10 * System.TimeSpan.TicksPerMinute)
                     {
                         Five.SecurePrefs.SetLong("user_buff_start", 0);
                         isBuffTimeout = true;
