@@ -43,11 +43,11 @@ namespace Follower {
                 }
 
                 for (int i = 0; i < current.missions.Length; i++) {
-                    var saved = current.missions[i];
-                    if (savedMissionSet.missionsDict.ContainsKey(saved.id)) {
-                        saved.SetValue(saved.GetData().objective, savedMissionSet.missionsDict[saved.id].GetData().value);
+                    var mission = current.missions[i];
+                    if (savedMissionSet.missionsDict.ContainsKey(mission.id)) {
+                        mission.SetValue(mission.GetData().objective, savedMissionSet.missionsDict[mission.id].GetData().value);
 
-                        saved.Validate();
+                        mission.Validate();
                     }
                 }
             }
