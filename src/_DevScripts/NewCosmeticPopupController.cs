@@ -199,12 +199,12 @@ namespace Follower
                     player.transform.localPosition = allPlayerOriginalPos[i] + UnityEngine.Vector3.up * playerAnimationYOffset;
                     player.transform.localScale = UnityEngine.Vector3.zero;
                     
-                    var cosmeticIndex = i;
+                    var playerIndex = i;
                     player.transform.localScale = allPlayerOriginalScale[i];
                     player.transform.DOLocalMove(allPlayerOriginalPos[i], 0.25f).OnComplete((() =>
                     {
-                        var idleAnimationComponent = allPlayerIdleComponent[cosmeticIndex];
-                        var idleData = originalIdleComponentValues[cosmeticIndex];
+                        var idleAnimationComponent = allPlayerIdleComponent[playerIndex];
+                        var idleData = originalIdleComponentValues[playerIndex];
                         idleAnimationComponent.minAnimationTimer = idleData.minTimer;
                         idleAnimationComponent.maxAnimationTimer = idleData.maxTimer;
                         idleAnimationComponent.jumpPower = idleData.power;
