@@ -13,12 +13,12 @@ namespace Follower
 
         public override bool isUnlocked()
         {
-            return Five.SecurePrefs.GetBool("user_face_" + id);
+            return Five.SecurePrefs.GetBool(Global.UserOwnedFace + id);
         }
 
         public override bool isNewAndNotEquipped()
         {
-            return Five.SecurePrefs.GetBool("user_new_equipped" + id);
+            return Five.SecurePrefs.GetBool(Global.UserOwnedNewAndNotEquipped + id);
         }
     }
 }
