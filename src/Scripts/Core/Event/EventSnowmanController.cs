@@ -34,18 +34,18 @@ namespace Follower
 
             for (int i = 0; i < totalSpawn; i++)
             {
-                int random = Random.Range(0, availableSpawner.Count);
+                int spawnerIndex = Random.Range(0, availableSpawner.Count);
 
                 var snowman = Instantiate(prefab);
-                Vector2 randomPosition = Random.insideUnitCircle * availableSpawner[random].radius;
+                Vector2 randomPosition = Random.insideUnitCircle * availableSpawner[spawnerIndex].radius;
  
-                snowman.transform.position = availableSpawner[random].center + new Vector3(randomPosition.x, 0, randomPosition.y);
+                snowman.transform.position = availableSpawner[spawnerIndex].center + new Vector3(randomPosition.x, 0, randomPosition.y);
                 snowman.transform.rotation = Quaternion.identity;
                 snowman.transform.localScale = Vector3.one * 0.5f;
                 snowman.SetActive(true);
 
                 SceneSingleton<Follower.GameController>.Instance.AddToInstantiatedList(snowman);
-                availableSpawner.RemoveAt(random);
+                availableSpawner.RemoveAt(spawnerIndex);
             }
         }
     }

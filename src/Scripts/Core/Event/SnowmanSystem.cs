@@ -45,9 +45,9 @@ namespace Follower
                 {
                     SnowmanComponent component = filter.data[i];
                     Follower.Player player = gameController.CurrentPlayer;
-                    float distance = (component.transform.position - player.transform.position).sqrMagnitude;
+                    float sqrDistance = (component.transform.position - player.transform.position).sqrMagnitude;
 
-                    if(distance < player.CurrentRadius * player.CurrentRadius)
+                    if(sqrDistance < player.CurrentRadius * player.CurrentRadius)
                     {
                         if (!missionSet.IsCompleted(Mission.Objective.Collect50SnowmanInClassic))
                         {
