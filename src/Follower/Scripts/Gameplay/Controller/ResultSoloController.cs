@@ -95,12 +95,12 @@ namespace Follower
 
 						var points = new Vector3[count] ;
 						
-						int killCount = pointProgressValues[count-1] ;
+						int lastPointValue = pointProgressValues[count-1] ;
 
 						for ( int i = 0 ; i < count ; i++ )
 						{
-							int killValue = pointProgressValues[i] ;
-							float normalizedPoint = (float) killValue / killCount ;
+							int pointValue = pointProgressValues[i] ;
+							float normalizedPoint = (float) pointValue / lastPointValue ;
 							float point = normalizedPoint - .5f ;
 							var anchoredPosition = ( Vector3.right * point * itself.sizeDelta.x ) ;
 							points[i] = anchoredPosition ;
@@ -269,8 +269,8 @@ namespace Follower
 
 					if (rewardType == 0)
 					{
-						int value = RemoteVars.Get<int>("result_reward_type", "reward_type");
-						if (value == 1)
+						int rewardButtonType = RemoteVars.Get<int>("result_reward_type", "reward_type");
+						if (rewardButtonType == 1)
 						{
 							buttonReward = buttonDoubleReward;
 							originalScaleButtonReward = originalScaleButtonDoubleReward;
@@ -309,8 +309,8 @@ namespace Follower
 
 				var buttonChangeScene 		 = buttonContinue ;
 				Vector3 originalScaleButtonChangeScene = originalScaleButtonContinue ;
-				int value2 = RemoteVars.Get<int>( "result_change_scene_type" , "scene_type" ) ;
-				if( value2 == 1 )
+				int changeSceneType = RemoteVars.Get<int>( "result_change_scene_type" , "scene_type" ) ;
+				if( changeSceneType == 1 )
 				{
 					buttonChangeScene = buttonPlayAgain ;
 					originalScaleButtonChangeScene = originalScaleButtonPlayAgain ; 
@@ -351,23 +351,23 @@ namespace Follower
 		}
 		public void InitializeUserInterface( int followerCount , float progress , int experienceGain , int coinGain, int [] pointProgressValues = null)
 		{	
-			int rewardTypeList = 0;
-			int rewardType = SecurePrefs.GetInt("user_last_reward_type");
-			if (rewardType == 0)
+			int rewardType = 0;
+			int lastRewardType = SecurePrefs.GetInt("user_last_reward_type");
+			if (lastRewardType == 0)
 			{
-				rewardTypeList = 1;
+				rewardType = 1;
 			}
 			else
 			{
-				rewardTypeList = 0;
+				rewardType = 0;
 			}
 			
-			if (rewardTypeList == 1)
+			if (rewardType == 1)
 			{
 				cosmeticId = Cosmetics.GenerateLimitedDurationCosmetics();
 				if ( string.IsNullOrEmpty( cosmeticId ) || Cosmetics.IsExistLimitedDurationCosmetic() == true )
 				{	
-					rewardTypeList = 0;
+					rewardType = 0;
 				}
 				else
 				{
@@ -376,9 +376,9 @@ namespace Follower
 				
 			}
 			
-			SecurePrefs.SetInt("user_last_reward_type", rewardTypeList);
+			SecurePrefs.SetInt("user_last_reward_type", rewardType);
 
-			userInterface.Initialize( followerCount , progress , experienceGain , coinGain , pointProgressValues ,rewardTypeList) ;
+			userInterface.Initialize( followerCount , progress , experienceGain , coinGain , pointProgressValues ,rewardType) ;
 		}
 
 		public void ShowUserInterface(List<GameObject> allInstantiatedGameObject)
