@@ -191,7 +191,6 @@ namespace Follower
                             break;
                         }
 
-                    string killedBy = player.killedBy;
                     killCount = player.killCount;
                     textRank.text = rank + "<sup>";
 
@@ -409,15 +408,15 @@ namespace Follower
                 if (!SecurePrefs.GetBool("user_first_gacha") &&
                     Singleton<AlbezaController>.Instance.IsRewardedAdAvailable)
                 {
-                    var freeSpinButton = buttonFreeSpin;
-                    var freeScaleSpinButton = originalScaleButtonFreeSpin;
+                    var rewardButton = buttonFreeSpin;
+                    var originalScaleRewardButton = originalScaleButtonFreeSpin;
 
                     if (rewardType == 0)
                     {
                         if (RemoteVars.Get<int>("result_reward_type", "reward_type") == 1)
                         {
-                            freeSpinButton = buttonDoubleReward;
-                            freeScaleSpinButton = originalScaleButtonDoubleReward;
+                            rewardButton = buttonDoubleReward;
+                            originalScaleRewardButton = originalScaleButtonDoubleReward;
                         }
                     }
                     else
@@ -425,18 +424,18 @@ namespace Follower
                         if (buttonFreeSkin == null)
                         {
                             Debug.LogWarning("Button free skin haven't been initialized");
-                            freeSpinButton = buttonFreeSpin;
-                            freeScaleSpinButton = originalScaleButtonFreeSpin;
+                            rewardButton = buttonFreeSpin;
+                            originalScaleRewardButton = originalScaleButtonFreeSpin;
                         }
                         else
                         {
-                            freeSpinButton = buttonFreeSkin;
-                            freeScaleSpinButton = originalScaleButtonFreeSkin;
+                            rewardButton = buttonFreeSkin;
+                            originalScaleRewardButton = originalScaleButtonFreeSkin;
                         }
                     }
 
                     sequence.Insert(totalSequenceDelay,
-                        freeSpinButton.gameObject.Show(freeSpinButton.DOScale(freeScaleSpinButton,
+                        rewardButton.gameObject.Show(rewardButton.DOScale(originalScaleRewardButton,
                             animationDuration)));
                     totalSequenceDelay += animationDuration;
                 }
@@ -517,8 +516,6 @@ namespace Follower
             protected float ShowTwo()
             {
                 Initialize();
-                var currentExperience = UserData.Experience;
-                var currentCoins = UserData.Coins;
                 var totalSequenceDelay = 0f;
                 var sequence = DOTween.Sequence();
                 // Background
@@ -539,12 +536,12 @@ namespace Follower
                         })));
                 totalSequenceDelay += animationDuration / 2f;
 
-                foreach (RankResultUI rankResultUserInterfaceLocal in typeTwo.rankResultUIController
+                foreach (RankResultUI rankResultUI in typeTwo.rankResultUIController
                              .RankResultUserInterfaces)
                 {
-                    sequence.Insert(totalSequenceDelay, rankResultUserInterfaceLocal.itself.gameObject.Show(
-                        rankResultUserInterfaceLocal.itself.DOScale(
-                            rankResultUserInterfaceLocal.originalScaleGameObject, animationDuration)));
+                    sequence.Insert(totalSequenceDelay, rankResultUI.itself.gameObject.Show(
+                        rankResultUI.itself.DOScale(
+                            rankResultUI.originalScaleGameObject, animationDuration)));
                     totalSequenceDelay += animationDuration / 4f;
                 }
 
@@ -563,15 +560,15 @@ namespace Follower
                 if (!SecurePrefs.GetBool("user_first_gacha") &&
                     Singleton<AlbezaController>.Instance.IsRewardedAdAvailable)
                 {
-                    var freeSpinButton = buttonFreeSpin;
-                    var freeScaleSpinButton = originalScaleButtonFreeSpin;
+                    var rewardButton = buttonFreeSpin;
+                    var originalScaleRewardButton = originalScaleButtonFreeSpin;
 
                     if (rewardType == 0)
                     {
                         if (RemoteVars.Get<int>("result_reward_type", "reward_type") == 1)
                         {
-                            freeSpinButton = buttonDoubleReward;
-                            freeScaleSpinButton = originalScaleButtonDoubleReward;
+                            rewardButton = buttonDoubleReward;
+                            originalScaleRewardButton = originalScaleButtonDoubleReward;
                         }
                     }
                     else
@@ -579,18 +576,18 @@ namespace Follower
                         if (buttonFreeSkin == null)
                         {
                             Debug.LogWarning("Button free skin haven't been initialized");
-                            freeSpinButton = buttonFreeSpin;
-                            freeScaleSpinButton = originalScaleButtonFreeSpin;
+                            rewardButton = buttonFreeSpin;
+                            originalScaleRewardButton = originalScaleButtonFreeSpin;
                         }
                         else
                         {
-                            freeSpinButton = buttonFreeSkin;
-                            freeScaleSpinButton = originalScaleButtonFreeSkin;
+                            rewardButton = buttonFreeSkin;
+                            originalScaleRewardButton = originalScaleButtonFreeSkin;
                         }
                     }
 
                     sequence.Insert(totalSequenceDelay,
-                        freeSpinButton.gameObject.Show(freeSpinButton.DOScale(freeScaleSpinButton,
+                        rewardButton.gameObject.Show(rewardButton.DOScale(originalScaleRewardButton,
                             animationDuration)));
                     totalSequenceDelay += animationDuration;
                 }
@@ -765,9 +762,8 @@ namespace Follower
 
             if (!SecurePrefs.GetBool("user_first_gacha"))
             {
-                int lastReward = SecurePrefs.GetInt("user_last_reward_type");
-                int randomReward = lastReward == 0 ? 1 : 0;
-                rewardType = randomReward;
+                int lastRewardType = SecurePrefs.GetInt("user_last_reward_type");
+                rewardType = lastRewardType == 0 ? 1 : 0;
 
                 if (rewardType == 1)
                 {

@@ -225,7 +225,6 @@ namespace Follower
 				Initialize() ;
 
 				long experienceCurrent = UserData.Experience ;
-				long coinCurrent = UserData.Coins ;
 
 				rewardCoins.Initialize( coinGain ) ;
 				rewardExperience.Initialize( experienceGain ) ;
