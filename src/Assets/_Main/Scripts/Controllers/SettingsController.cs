@@ -197,13 +197,9 @@ namespace Follower
 
                 bool isFBLogin = false;
 
-                bool GDPRApplicable = false;
-                if (AlbezaController.Instance.IsGDPRApplicable)
-                    GDPRApplicable = true;
-                else
-                    GDPRApplicable = false;
+                bool isGDPRApplicable = AlbezaController.Instance.IsGDPRApplicable;
 
-                if (isFBLogin || GDPRApplicable)
+                if (isFBLogin || isGDPRApplicable)
                 {
                     this.panelData.self.gameObject.SetActive(true);
                     sequence.Insert(duration, this.panelData.self.gameObject.Show(this.panelData.self.DOScale(this.originalScalePanelData, this.animationDuration)));
@@ -227,13 +223,9 @@ namespace Follower
 
                 bool isFBLogin = false;
 
-                bool GDPRApplicable = false;
-                if (AlbezaController.Instance.IsGDPRApplicable)
-                    GDPRApplicable = true;
-                else
-                    GDPRApplicable = false;
+                bool isGDPRApplicable = AlbezaController.Instance.IsGDPRApplicable;
 
-                if (isFBLogin || GDPRApplicable)
+                if (isFBLogin || isGDPRApplicable)
                 {
                     sequence.Insert(duration, this.panelData.self.gameObject.Hide(this.panelData.self.DOScale(0, this.animationDuration / 2)));
                     duration += (this.animationDuration / 2);
@@ -306,21 +298,21 @@ namespace Follower
         {
             AlbezaController.Instance.ToggleMuteSFX();
 
-            bool enabled = this.userInterface.ToggleSFX();
+            this.userInterface.ToggleSFX();
         }
 
         public void ToggleBGM()
         {
             AlbezaController.Instance.ToggleMuteMusic();
 
-            bool enabled = this.userInterface.ToggleBGM();
+            this.userInterface.ToggleBGM();
         }
 
         public void ToggleVibration()
         {
             AlbezaController.Instance.ToggleVibration();
 
-            bool enabled = this.userInterface.ToggleVibration();
+            this.userInterface.ToggleVibration();
         }
 
         public void Back()
