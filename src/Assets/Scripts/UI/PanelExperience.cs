@@ -59,7 +59,7 @@ namespace Follower
 		public void Initialize(int playerLevel, int playerProgress, int nextLevelRequirement)
 		{
 			levelValue.text = playerLevel.Format();
-			sliderProgress.value = (float)playerProgress / (float)nextLevelRequirement;
+			sliderProgress.value = (float)playerProgress / nextLevelRequirement;
 		}
 
 		public void Show(long experiencePlayer, int experienceGain)

@@ -41,11 +41,6 @@ namespace Follower
 				textCoin.gameObject.SetActive(false);
 			}
 
-			if (Shop.IsBundleLimited(shopBundle))
-			{
-				var limitedItem = (ShopBundleLimited)(bundle);
-			}
-
 			textStatus.text = Shop.IsBundleLimited(shopBundle) ? "0d 0m 0s" : "SAVE 40%";
 			textBundleName.text = bundle.name;
 			imageBundle.sprite = bundle.sprite;

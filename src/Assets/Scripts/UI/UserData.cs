@@ -85,19 +85,19 @@ namespace Follower
 		public static int maxLevel = 6;
 		public static void LevelUp()
 		{
-			int levelChecker = 0;
+			int newLevel = 0;
 
 			if (usingNewLevelUpData)
 			{
-				levelChecker = SecurePrefs.AddInt("user_level", 1);
+				newLevel = SecurePrefs.AddInt("user_level", 1);
 			}
 			else
 			{
-				levelChecker = (int)(Experience / 200);
+				newLevel = (int)(Experience / 200);
 			}
 
 			LevelUpMission();
-			AppController.Instance.OnLevelUp(levelChecker);
+			AppController.Instance.OnLevelUp(newLevel);
 		}
 
 		public static void LevelUpMission()
@@ -112,8 +112,7 @@ namespace Follower
 
 		public static long AddCoins(long coins)
 		{
-			long coin = SecurePrefs.AddLong("coins", coins);
-			return coin;
+			return SecurePrefs.AddLong("coins", coins);
 		}
 		
 		public static long AddExperience(int experience)
