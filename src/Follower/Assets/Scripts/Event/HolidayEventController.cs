@@ -33,11 +33,11 @@ public class HolidayEventController : Five.Singleton<HolidayEventController>
 		{
 			System.TimeSpan timeSpan = NextResetDurationTimeSpan;
 			StringBuilder builder = new StringBuilder();
-			long timeS = System.Convert.ToInt64 (Mathf.Max (0f, (float) (timeSpan.Ticks / System.TimeSpan.TicksPerSecond)));
-			long days = timeS / 86400;
-			long h = (timeS / 3600) % 24;
-			long m = (timeS % 3600) / 60;
-			long s = timeS % 60;
+			long totalSeconds = System.Convert.ToInt64 (Mathf.Max (0f, (float) (timeSpan.Ticks / System.TimeSpan.TicksPerSecond)));
+			long days = totalSeconds / 86400;
+			long hours = (totalSeconds / 3600) % 24;
+			long minutes = (totalSeconds % 3600) / 60;
+			long seconds = totalSeconds % 60;
 			if (days > 0)
 			{
 				builder.Append (days);
@@ -45,17 +45,17 @@ public class HolidayEventController : Five.Singleton<HolidayEventController>
 			}
 			else
 			{
-				if (h < 10)
+				if (hours < 10)
 					builder.Append ("0");
-				builder.Append (h);
+				builder.Append (hours);
 				builder.Append (":");
-				if (m < 10)
+				if (minutes < 10)
 					builder.Append ("0");
-				builder.Append (m);
+				builder.Append (minutes);
 				builder.Append (":");
-				if (s < 10)
+				if (seconds < 10)
 					builder.Append ("0");
-				builder.Append (s);
+				builder.Append (seconds);
 			}
 			return builder.ToString ();
 		}

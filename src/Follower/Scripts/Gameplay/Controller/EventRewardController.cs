@@ -340,15 +340,15 @@ namespace Follower
                 mesh.transform.localPosition = allPlayerOriginalPos[i] + Vector3.up * playerAnimationYOffset;
                 mesh.transform.localScale = Vector3.zero;
 
-                int cosmeticIndex = i;
+                int playerIndex = i;
 
                 mesh.transform.localScale = allPlayerOriginalScale[i];
 
                 mesh.transform.DOLocalMove(allPlayerOriginalPos[i], 0.25f)
                     .OnComplete(() =>
                     {
-                        var idleComponent = allPlayerIdleComponent[cosmeticIndex];
-                        var data = originalIdleComponentValues[cosmeticIndex];
+                        var idleComponent = allPlayerIdleComponent[playerIndex];
+                        var data = originalIdleComponentValues[playerIndex];
 
                         idleComponent.minAnimationTimer = data.minTimer;
                         idleComponent.maxAnimationTimer = data.maxTimer;

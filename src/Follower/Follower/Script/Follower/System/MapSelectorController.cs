@@ -119,7 +119,6 @@ namespace Follower
 		private void UpdateMapUI(bool animate)
 		{
 			MapItem mapData = allMaps[mapIndex];
-			string equippedMapSceneName = SecurePrefs.GetString("user_map_scene_name");
 
 			icon.sprite = Map.GetMapIcon(mapData.id);
 			icon.color = Color.white;
