@@ -37,7 +37,7 @@ namespace Follower
 			{
 				TimeSpan limitedDuration = ((ShopBundleLimited)this.bundle).GetLimitedDuration();
 				StringBuilder stringBuilder = new StringBuilder();
-				long totalSeconds = Convert.ToInt64(Mathf.Max(0f, (float)(limitedDuration.Ticks / 10000000L)));
+				long totalSeconds = Convert.ToInt64(Mathf.Max(0f, (float)(limitedDuration.Ticks / TimeSpan.TicksPerSecond)));
 				long days = totalSeconds / 86400L;
 				long hours = totalSeconds / 3600L % 24L;
 				long minutes = totalSeconds % 3600L / 60L;
