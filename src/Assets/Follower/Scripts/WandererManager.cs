@@ -64,11 +64,11 @@ namespace Follower
             wanderer.transform.position = randomPosition;
             wanderer.transform.GetChild(0).rotation = spawners[spawnerIndex].transform.rotation;
 
-            int random = Random.Range(0, 5);
-            wanderer.GetComponentInChildren<PlayerMeshUpdater>().UpdateMesh(allCosmetics[random].id);
+            int cosmeticIndex = Random.Range(0, 5);
+            wanderer.GetComponentInChildren<PlayerMeshUpdater>().UpdateMesh(allCosmetics[cosmeticIndex].id);
 
-            random = Random.Range(0, allFaces.Count);
-            wanderer.GetComponentInChildren<PlayerFaceUpdater>().UpdateFace(allFaces[random].id);
+            int faceIndex = Random.Range(0, allFaces.Count);
+            wanderer.GetComponentInChildren<PlayerFaceUpdater>().UpdateFace(allFaces[faceIndex].id);
 
             for (int i = 0; i < wanderer.transform.GetChild(0).childCount; i++)
             {

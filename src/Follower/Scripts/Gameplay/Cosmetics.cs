@@ -106,11 +106,11 @@ namespace Follower
 			PutArrayToDictionary(allCircles, circlesDict);
 		}
 
-		private static void PutArrayToDictionary<T>(List<T> ts, Dictionary<string, T> dict) where T : CosmeticsBase
+		private static void PutArrayToDictionary<T>(List<T> items, Dictionary<string, T> dict) where T : CosmeticsBase
 		{
-			for (int i = 0; i < ts.Count; i++)
+			for (int i = 0; i < items.Count; i++)
 			{
-				dict.Add(ts[i].id, ts[i]);
+				dict.Add(items[i].id, items[i]);
 			}
 		}
 
@@ -172,8 +172,8 @@ namespace Follower
 			{
 				return 0;
 			}
-			facesDict.TryGetValue(id, out FaceItems val);
-			return val.index;
+			facesDict.TryGetValue(id, out FaceItems face);
+			return face.index;
 		}
 
 		public static Color GetCircleColor(string id)

@@ -160,11 +160,11 @@ namespace Follower
                     GridLayoutGroup gridLayoutGroup = this.coinsContainer.gameObject.GetComponent<GridLayoutGroup>();
                     Vector2 adjustedSizeDelta = this.coinsContainer.sizeDelta;
                     int totalCoins = coins.Length;
-                    int totalGroup = totalCoins / 2;
-                    if (totalCoins % 2 != 0) totalGroup += 1;
+                    int totalRows = totalCoins / 2;
+                    if (totalCoins % 2 != 0) totalRows += 1;
                     float combinedPadding = gridLayoutGroup.padding.top + gridLayoutGroup.padding.bottom + 360;
-                    float combinedCellSize = gridLayoutGroup.cellSize.y * totalGroup;
-                    float combinedSpacing = gridLayoutGroup.spacing.y * totalGroup;
+                    float combinedCellSize = gridLayoutGroup.cellSize.y * totalRows;
+                    float combinedSpacing = gridLayoutGroup.spacing.y * totalRows;
                     adjustedSizeDelta.y = combinedPadding + combinedCellSize + combinedSpacing;
                     this.coinsContainer.sizeDelta = adjustedSizeDelta;
                 }
