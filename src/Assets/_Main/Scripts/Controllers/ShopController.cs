@@ -153,7 +153,7 @@ namespace Follower
 
             public void Initialize(string[] coins, string[] bundles)
             {
-                int children = this.coinsContainer.transform.childCount;
+                int childCount = this.coinsContainer.transform.childCount;
 
                 if (coins.Length > 0)
                 {
@@ -171,7 +171,7 @@ namespace Follower
 
                 for (int i = 0; i < coins.Length; i++)
                 {
-                    if (i < children)
+                    if (i < childCount)
                     {
                         GameObject child = this.coinsContainer.transform.GetChild(i).gameObject;
                         ShopCoinUI coin = child.GetComponent<ShopCoinUI>();
@@ -326,10 +326,10 @@ namespace Follower
                 {
                     AppController.Instance.IncrementWatchAdsMission();
 
-                    int coins = 50;
-                    UserData.AddCoins(coins);
+                    int freeCoinAmount = 50;
+                    UserData.AddCoins(freeCoinAmount);
 
-                    CurrencyEffectController.Instance.SpawnCoins(coins, this.userInterface.buttonFreeCoin.position, PanelCoin.Instance, Color.white);
+                    CurrencyEffectController.Instance.SpawnCoins(freeCoinAmount, this.userInterface.buttonFreeCoin.position, PanelCoin.Instance, Color.white);
 
                     if (this.OnWatchFreeCoin != null) this.OnWatchFreeCoin();
                 }

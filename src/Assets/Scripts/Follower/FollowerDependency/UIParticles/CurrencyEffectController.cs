@@ -176,7 +176,7 @@ namespace Follower
 
         private void Update()
         {
-            scaleFactor = (float)Screen.width / 1242f;
+            scaleFactor = Screen.width / 1242f;
         }
     }
 }
