@@ -12,27 +12,27 @@ namespace UnityEngine
         internal static int version;
         internal Transform parentRefField;
         internal List<Transform> children = new List<Transform>();
-        Vector3 position0, scale0 = Vector3.one, worldPosition, worldScale;
-        Quaternion rotation0 = Quaternion.identity, worldRotation;
+        Vector3 localPositionValue, localScaleValue = Vector3.one, worldPosition, worldScale;
+        Quaternion localRotationValue = Quaternion.identity, worldRotation;
         int cachedVersion = -1;
 
         internal Transform parentRef { get { return parentRefField; } set { parentRefField = value; version++; GameObject.hierarchyVersion++; } }
-        public Vector3 localPosition { get { return position0; } set { position0 = value; version++; } }
-        public Quaternion localRotation { get { return rotation0; } set { rotation0 = value; version++; } }
-        public Vector3 localScale { get { return scale0; } set { scale0 = value; version++; } }
+        public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; version++; } }
+        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; version++; } }
+        public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; version++; } }
         public bool hasChanged { get; set; }
 
-        void World()
+        void UpdateWorld()
         {
             if (cachedVersion == version) return;
             var p = parentRefField;
-            if (p == null) { worldPosition = position0; worldRotation = rotation0; worldScale = scale0; }
+            if (p == null) { worldPosition = localPositionValue; worldRotation = localRotationValue; worldScale = localScaleValue; }
             else
             {
-                p.World();
-                worldRotation = p.worldRotation * rotation0;
-                worldScale = Vector3.Scale(p.worldScale, scale0);
-                worldPosition = p.worldPosition + p.worldRotation * Vector3.Scale(p.worldScale, position0);
+                p.UpdateWorld();
+                worldRotation = p.worldRotation * localRotationValue;
+                worldScale = Vector3.Scale(p.worldScale, localScaleValue);
+                worldPosition = p.worldPosition + p.worldRotation * Vector3.Scale(p.worldScale, localPositionValue);
             }
             cachedVersion = version;
         }
@@ -45,19 +45,19 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { World(); return worldPosition; }
+            get { UpdateWorld(); return worldPosition; }
             set { localPosition = parentRef == null ? value : parentRef.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { World(); return worldRotation; }
+            get { UpdateWorld(); return worldRotation; }
             set { localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
         }
 
         public Vector3 lossyScale
         {
-            get { World(); return worldScale; }
+            get { UpdateWorld(); return worldScale; }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
