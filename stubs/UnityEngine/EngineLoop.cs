@@ -252,12 +252,12 @@ namespace UnityEngine
                 if (active && !b.awoken)
                 {
                     b.awoken = true;
-                    Message(b, "Awake", new object[0]);
+                    Message(b, "Awake", NoArguments);
                     active = go.activeInHierarchy;
                 }
                 var run = active && b.enabled && !b.destroyed;
-                if (run && !b.enabledState) { b.enabledState = true; Message(b, "OnEnable", new object[0]); }
-                else if (!run && b.enabledState) { b.enabledState = false; Message(b, "OnDisable", new object[0]); }
+                if (run && !b.enabledState) { b.enabledState = true; Message(b, "OnEnable", NoArguments); }
+                else if (!run && b.enabledState) { b.enabledState = false; Message(b, "OnDisable", NoArguments); }
             }
             active = go.activeInHierarchy;
             if (go.wasActiveInHierarchy && !active) Coroutines.StopAll(go);
@@ -275,9 +275,9 @@ namespace UnityEngine
             {
                 foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (var b in go.components.OfType<Behaviour>().ToList())
-                    if (b.enabledState) { b.enabledState = false; Message(b, "OnDisable", new object[0]); }
+                    if (b.enabledState) { b.enabledState = false; Message(b, "OnDisable", NoArguments); }
                 foreach (var b in go.components.OfType<Behaviour>().ToList())
-                    if (b.awoken) Message(b, "OnDestroy", new object[0]);
+                    if (b.awoken) Message(b, "OnDestroy", NoArguments);
                 Coroutines.StopAll(go);
                 var parent = go.transform.parentRef;
                 if (parent != null) parent.children.Remove(go.transform);
@@ -291,8 +291,8 @@ namespace UnityEngine
             {
                 if (component is Behaviour b)
                 {
-                    if (b.enabledState) { b.enabledState = false; Message(b, "OnDisable", new object[0]); }
-                    if (b.awoken) Message(b, "OnDestroy", new object[0]);
+                    if (b.enabledState) { b.enabledState = false; Message(b, "OnDisable", NoArguments); }
+                    if (b.awoken) Message(b, "OnDestroy", NoArguments);
                     if (b is MonoBehaviour mb) Coroutines.StopAll(mb);
                 }
                 component.gameObjectRef.components.Remove(component);
