@@ -109,8 +109,7 @@ namespace DG.Tweening
         internal void DoPrepend(Tween t)
         {
             if (!CanNest(t, "Prepend")) return;
-            float shift = t.delay + (float)NestedLength(t);
-            Shift(shift);
+            Shift(t.delay + (float)NestedLength(t));
             DoInsert(0f, t, "Prepend");
         }
 
