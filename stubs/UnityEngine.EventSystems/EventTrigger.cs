@@ -34,7 +34,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
-        // Not marked [Serializable]: the stand-in Instantiate would rebuild such a Stubs class empty; a copy shares the entries instead.
+        // Not marked [Serializable], so the stand-in Instantiate does not copy an entry: a copy of the trigger shares these entries.
         public class Entry
         {
             public EventTriggerType eventID = EventTriggerType.PointerClick;
