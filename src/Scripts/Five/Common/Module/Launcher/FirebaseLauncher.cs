@@ -12,7 +12,6 @@ namespace Five.Module.Launcher
 
         private static volatile bool isInitialized;
         public static bool IsInitialized => isInitialized;
-        private static Action<Task<Firebase.DependencyStatus>> gm = null;
 
         public FirebaseLauncher()
         {
