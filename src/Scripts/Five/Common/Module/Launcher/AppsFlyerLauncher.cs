@@ -11,15 +11,15 @@ namespace Five.Module.Launcher
         private string appId;
         private string devKey;
 
-        public AppsFlyerLauncher SetIsDebug(bool b)
+        public AppsFlyerLauncher SetIsDebug(bool isDebug)
         {
-            AppsFlyer.setIsDebug(b);
+            AppsFlyer.setIsDebug(isDebug);
             return this;
         }
 
-        public AppsFlyerLauncher SetIsSandbox(bool b)
+        public AppsFlyerLauncher SetIsSandbox(bool isSandbox)
         {
-            AppsFlyer.setIsSandbox(b);
+            AppsFlyer.setIsSandbox(isSandbox);
             return this;
         }
 
