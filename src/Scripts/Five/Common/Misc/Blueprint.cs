@@ -50,9 +50,9 @@ namespace Five
                 slots[y] = new Slot[sizeX];
                 for (int x = 0; x < slots[y].Length; x++)
                 {
-                    var data = new Slot(x, y, default(T), true);
-                    slots[y][x] = data;
-                    availableSlot.Add(data);
+                    var slot = new Slot(x, y, default(T), true);
+                    slots[y][x] = slot;
+                    availableSlot.Add(slot);
                 }
             }
 
