@@ -547,7 +547,7 @@ namespace Follower
                 int centerIndex = UnityEngine.Random.Range(0, playerSpawnPositions.Count);
                 float spawnRadius = playerSpawnPositions[centerIndex].radius;
 
-                // Spawn all players in circe
+                // Spawn all players in a circle
                 float currentRadians = 0;
                 float radiansPerSpawn = Mathf.PI * 2 / flow.TotalPlayers();
                 for (int i = 0; i < flow.TotalPlayers(); i++)

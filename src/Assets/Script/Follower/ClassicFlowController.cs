@@ -163,7 +163,7 @@ namespace Follower
             base.InitializeGame();
 
             LoadResultScreen();
-            reviveEnabled = RemoteVars.Get<int>("game_revive", "can_revive") == 1 ? true : false;
+            reviveEnabled = RemoteVars.Get<int>("game_revive", "can_revive") == 1;
             totalPlayers = Five.RemoteVars.Get<int>("total_player_classic", "total_player");
             allPlayers = new List<Player>(totalPlayers);
             allPlayersSortByScore = new List<Player>(totalPlayers);
